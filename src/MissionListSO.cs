@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MissionListSO : ScriptableObject
+{
+	public MissionSO[] missions;
+}

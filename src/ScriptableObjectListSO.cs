@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ScriptableObjectListSO : ScriptableObject
+{
+	public ScriptableObject[] scriptableObjects;
+}
