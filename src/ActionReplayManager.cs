@@ -49,7 +49,7 @@ public class ActionReplayManager : MonoSingleton<ActionReplayManager>
 		// Clearing first means replaying never stacks a second shoe, effect or running tween on
 		// top of the last setup.
 		Clear();
-		if (MonoSingleton<GameManager>.i.GetCauseOfDeath() == GameManager.DeathCauses.fire)
+		if (MonoSingleton<GameManager>.i.GetCauseOfDeath() == GameManager.CauseOfDeath.fire)
 		{
 			footFire1Parent.gameObject.SetActive(true);
 			footFire2Parent.gameObject.SetActive(true);
@@ -109,7 +109,7 @@ public class ActionReplayManager : MonoSingleton<ActionReplayManager>
 		Object.Destroy(spawnedFoot);
 		obstacleParent.Clear();
 		GameObject gameObject = MonoSingleton<GameManager>.i.hitObstacle.gameObject;
-		GameObject safeShoePrefab = MonoSingleton<GameManager>.i.lastShoeToStartARun.avatar.GetSafeShoePrefab(tutorialVariant: false);
+		GameObject safeShoePrefab = MonoSingleton<GameManager>.i.lastShoeToStartARun.avatar.GetSafeShoePrefab(left: false);
 		GameObject gameObject2 = Object.Instantiate(gameObject, obstacleParent);
 		gameObject2.transform.ResetLocal();
 		gameObject2.transform.localScale = Vector3.one * obstacleScale;
@@ -145,9 +145,9 @@ public class ActionReplayManager : MonoSingleton<ActionReplayManager>
 	{
 		Object.Destroy(spawnedFoot1);
 		Object.Destroy(spawnedFoot2);
-		// The tutorial variant of the current shoe is used here, unlike the trip replay, which
+		// The left shoe of the current shoe is used here, unlike the trip replay, which
 		// uses the shoe that started the run.
-		GameObject safeShoePrefab = ProgressManager.GetShoe().GetSafeShoePrefab(tutorialVariant: true);
+		GameObject safeShoePrefab = ProgressManager.GetShoe().GetSafeShoePrefab(left: true);
 		GameObject gameObject = Object.Instantiate(safeShoePrefab, footFire1Parent);
 		gameObject.transform.ResetLocal();
 		gameObject.transform.localScale = Vector3.one * footScale;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
 using I2.Loc;
-using SmoofLib.Architecture.Singleton;
 using UnityEngine;
 using UnityEngine.iOS;
 using UnityEngine.UI;
@@ -122,7 +121,7 @@ public class CTAMenuManager : GlitchUIElement
 
         if (TryShowFreeGift()) amount++;
         if (TryShowWinPrize()) amount++;
-        if (TryShowGetCoins(.75f)) amount++;
+        if (TryShowGetCoins(GameManager.i.settings.cta.watchAdChance)) amount++;
 
         // The capped offers are tried in a fixed order, so remove ads outranks rating, following
         // and the locked ribbons once slots run out.

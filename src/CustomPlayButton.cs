@@ -142,7 +142,8 @@ public class CustomPlayButton : UIBehaviour, IPointerEnterHandler, IPointerExitH
 			top.rectTransform.anchorMin = top.rectTransform.anchorMin.withY (y - 1);
 			top.rectTransform.anchorMax = top.rectTransform.anchorMax.withY (y);
 		}, top.rectTransform.anchorMax.y, 1 + heightPercentage, duration).SetUpdate (true);
-		// The previous scale tween is not killed here, so it can keep running alongside this one.
+		if (scaleTween != null)
+			scaleTween.Kill ();
 		scaleTween = DOTween.To (delegate(float y) {
             middle.rectTransform.sizeDelta = middle.rectTransform.sizeDelta.withY (y);
 		}, middle.rectTransform.sizeDelta.y, 0, duration).SetUpdate (true);

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using DG.Tweening;
 using I2.Loc;
-using SmoofLib.Architecture.Singleton;
-using SmoofLib.Utils;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -103,10 +101,9 @@ public class DeathMenuManager : GlitchUIElement
         // Run coins and counters are added before saving, so the counter animation and the saved
         // file include this run.
         ProgressManager.AddCoins(GameManager.i.coinsCollectedThisRun);
-        ProgressManager.saveFile.cockroachCounter += GameManager.i.coinsCollectedThisRun;
+        ProgressManager.saveFile.cockroachCounter += GameManager.i.cockroachesThisRun;
         ProgressManager.saveFile.poopstepCounter += GameManager.i.poopstepsThisRun;
 
-		ProgressManager.SaveProgress();
         coinCounter.Animate();
         
         // The rounded distance is stored first so IsNewTopScore compares against an updated best
@@ -115,6 +112,7 @@ public class DeathMenuManager : GlitchUIElement
         
         ProgressManager.SetBestDistance(dist);
         LeaderboardManager.ReportDistance(dist);
+        AchievementsManager.ReportDistance(dist);
         
         metersTop.text = GetNiceTopDistance();
         meters.text = GetNiceDistance();
@@ -140,6 +138,8 @@ public class DeathMenuManager : GlitchUIElement
             
             starterpackButton.SetActive(true);
         }
+
+        ProgressManager.SaveProgress();
     }
 
     private void SetMascotteText()

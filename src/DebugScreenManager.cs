@@ -52,7 +52,7 @@ public class DebugScreenManager : GlitchUIElement
 		foreach (AvatarBaseSO avatarBaseSO in avatars)
 		{
 			ProgressManager.UnlockShoe(avatarBaseSO);
-			SkinSO[] skins = avatarBaseSO.skins;
+			var skins = avatarBaseSO.skins;
 			foreach (SkinSO skin in skins)
 			{
 				ProgressManager.UnlockSkin(skin);

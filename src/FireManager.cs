@@ -42,7 +42,7 @@ public class FireManager : MonoSingleton<FireManager>
 	{
 		// The hazard stays still while idle, while waiting for the first touches, and during the
 		// tutorial.
-		if (MonoSingleton<GameManager>.i.state != GameManager.States.Idle && MonoSingleton<GameManager>.i.state != GameManager.States.WaitForFirstTouches && !MonoSingleton<TutorialManager>.i.isActive)
+		if (MonoSingleton<GameManager>.i.state != GameManager.States.Disabled && MonoSingleton<GameManager>.i.state != GameManager.States.WaitForFirstTouches && !MonoSingleton<TutorialManager>.i.isActive)
 		{
 			DangerUpdate();
 		}

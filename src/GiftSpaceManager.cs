@@ -27,7 +27,7 @@ public class GiftSpaceManager : MonoSingleton<GiftSpaceManager>
     /// </summary>
     public void ExplodeCoins() {
         StartCoroutine(ExplodeCoinsCoroutine());
-        StartCoroutine(TextCoroutine());
+        StartCoroutine("TextCoroutine");
     }
 
     IEnumerator ExplodeCoinsCoroutine() {
@@ -87,7 +87,7 @@ public class GiftSpaceManager : MonoSingleton<GiftSpaceManager>
 
     public void UpdateAmount() {
         StopCoroutine("TextCoroutine");
-        StartCoroutine(TextCoroutine());
+        StartCoroutine("TextCoroutine");
     }
     
     /// <summary>

@@ -57,8 +57,8 @@ public class GlitchUIElementInOut : MonoBehaviour
         // Screen size in world units is converted into this transform's local space, so the offset
         // is still one screen width under scaled or rotated parents.
         var wsDims = transform.InverseTransformVector(dims.ToVector3());
-        // Jumps one screen width left of local zero, then slides to the resting x.
-        transform.localPosition = transform.localPosition.withX(-wsDims.x);
+        // Jumps one screen width left of the resting x, then slides to it.
+        transform.localPosition = transform.localPosition.withX(startVals.position.x - wsDims.x);
         Sequence seq = DOTween.Sequence();
         seq.Append(MoveXTo(0.3f, 0).SetDelay(delay));
         seq.Play();

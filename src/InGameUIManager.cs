@@ -152,7 +152,7 @@ public class InGameUIManager : GlitchUIElement
 						if(missionsInProgress > 0)
 						{
 								missions.gameObject.SetActive(true);
-								missions.ResetLocal();
+								missionsReset.ResetLocal();
 								float yMissions = missions.transform.localPosition.y;
 								missions.transform.localPosition = missions.localPosition.addY(100f);
 								_missionsTween = missions.DOLocalMoveY(yMissions, 0.75f).SetEase(Ease.InBack);

@@ -32,6 +32,7 @@ public class ObstacleMaterialManager : MonoSingleton<ObstacleMaterialManager>
     {
         if (!MonoSingleton<GameManager>.IsInstantiated()) return;
         overlayMaterial.SetFloat(OFFSETTAG, Time.realtimeSinceStartup * speed);
+        overlayMaterial.SetFloat(ANGLETAG, Time.realtimeSinceStartup * rotateSpeed);
 
         var focus1 = new Vector4(-1000f, -1000f, 0f, 0f);
         var focus2 = new Vector4(-1000f, -1000f, 0f, 0f);

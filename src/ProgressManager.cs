@@ -350,7 +350,7 @@ public class ProgressManager
         }
         else if (local.bestDistance > other.bestDistance)
         {
-            Debug.LogFormat("[SaveSystem] Conflict resolver selecting 'local' because of better 'bestDistance'. local({1}), other({0})", local.bestDistance, other.bestDistance);
+            Debug.LogFormat("[SaveSystem] Conflict resolver selecting 'local' because of better 'bestDistance'. local({0}), other({1})", local.bestDistance, other.bestDistance);
             return localItem;
         }
 
@@ -383,7 +383,7 @@ public class ProgressManager
         }
         else if (local.coins > other.coins)
         {
-            Debug.LogFormat("[SaveSystem] Conflict resolver selecting 'local' because of better 'coins'. local({1}), other({0})", local.coins, other.coins);
+            Debug.LogFormat("[SaveSystem] Conflict resolver selecting 'local' because of better 'coins'. local({0}), other({1})", local.coins, other.coins);
             return localItem;
         }
 
@@ -597,13 +597,13 @@ public class ProgressManager
             return LockState.Unlocked;
         }
 
-        // An avatar with no entry in the dictionary reports Unlocked.
+        // An avatar with no entry in the dictionary reports Locked.
         if (saveFile.unlockedShoes.ContainsKey(avatar.IAPid))
         {
             return (LockState)saveFile.unlockedShoes[avatar.IAPid];
         }
 
-        return LockState.Unlocked;
+        return LockState.Locked;
     }
 
     public static LockState GetSkinLockState(SkinSO skin)
@@ -623,7 +623,7 @@ public class ProgressManager
             return (LockState)saveFile.unlockedSkins[skin.IAPid];
         }
 
-        return LockState.Unlocked;
+        return LockState.Locked;
     }
 
     /// <summary>
@@ -684,14 +684,13 @@ public class ProgressManager
     }
 
     /// <summary>
-    /// The amount is added as given, so a negative amount lowers the balance. No lower bound is
-    /// applied.
+    /// The amount is taken off the balance. No lower bound is applied.
     /// </summary>
     public static void SpendCoins(int amount)
     {
         DebugExtension.Blip(amount + " coins");
 
-        saveFile.coins += amount;
+        saveFile.coins -= amount;
         SaveProgress();
 
         if (onCoinsRemovedEvent != null)
@@ -777,7 +776,7 @@ public class ProgressManager
 
         for (int j = 0; j < avatar.skins.Count; j++)
         {
-            if (ProgressManager.GetSkinLockState(avatar.skins[j]) != ProgressManager.LockState.Unlocked)
+            if (ProgressManager.GetSkinLockState(avatar.skins[j]) == ProgressManager.LockState.Unlocked)
             {
                 skinProgress++;
             }
@@ -792,11 +791,11 @@ public class ProgressManager
 
         for (int i = 0; i < MonoSingleton<GameManager>.i.avatarList.avatars.Length; i++)
         {
-            if (ProgressManager.GetShoeLockState(MonoSingleton<GameManager>.i.avatarList.avatars[i]) != ProgressManager.LockState.Unlocked)
+            if (ProgressManager.GetShoeLockState(MonoSingleton<GameManager>.i.avatarList.avatars[i]) == ProgressManager.LockState.Unlocked)
             {
                 for (int j = 0; j < MonoSingleton<GameManager>.i.avatarList.avatars[i].skins.Count; j++)
                 {
-                    if (ProgressManager.GetSkinLockState(MonoSingleton<GameManager>.i.avatarList.avatars[i].skins[j]) != ProgressManager.LockState.Unlocked)
+                    if (ProgressManager.GetSkinLockState(MonoSingleton<GameManager>.i.avatarList.avatars[i].skins[j]) == ProgressManager.LockState.Unlocked)
                     {
                         progression++;
                     }
@@ -813,11 +812,11 @@ public class ProgressManager
 
         for (int i = 0; i < MonoSingleton<GameManager>.i.avatarList.avatars.Length; i++)
         {
-            if (ProgressManager.GetShoeLockState(MonoSingleton<GameManager>.i.avatarList.avatars[i]) != ProgressManager.LockState.Unlocked)
+            if (ProgressManager.GetShoeLockState(MonoSingleton<GameManager>.i.avatarList.avatars[i]) == ProgressManager.LockState.Unlocked)
             {
                 for (int j = 0; j < MonoSingleton<GameManager>.i.avatarList.avatars[i].skins.Count; j++)
                 {
-                    if (ProgressManager.GetSkinLockState(MonoSingleton<GameManager>.i.avatarList.avatars[i].skins[j]) != ProgressManager.LockState.Unlocked && MonoSingleton<GameManager>.i.avatarList.avatars[i].skins[j] != MonoSingleton<GameManager>.i.avatarList.avatars[i].defaultSkin)
+                    if (ProgressManager.GetSkinLockState(MonoSingleton<GameManager>.i.avatarList.avatars[i].skins[j]) == ProgressManager.LockState.Unlocked && MonoSingleton<GameManager>.i.avatarList.avatars[i].skins[j] != MonoSingleton<GameManager>.i.avatarList.avatars[i].defaultSkin)
                     {
                         progression++;
                     }
@@ -834,7 +833,7 @@ public class ProgressManager
 
         for (int i = 0; i < MonoSingleton<GameManager>.i.avatarList.avatars.Length; i++)
         {
-            if (ProgressManager.GetShoeLockState(MonoSingleton<GameManager>.i.avatarList.avatars[i]) != ProgressManager.LockState.Unlocked)
+            if (ProgressManager.GetShoeLockState(MonoSingleton<GameManager>.i.avatarList.avatars[i]) == ProgressManager.LockState.Unlocked)
             {
                 progression++;
             }
@@ -850,7 +849,7 @@ public class ProgressManager
         {
             var avatar = MonoSingleton<GameManager>.i.avatarList.avatars[i];
 
-            if (ProgressManager.GetShoeLockState(avatar) == ProgressManager.LockState.Unlocked)
+            if (ProgressManager.GetShoeLockState(avatar) != ProgressManager.LockState.Unlocked)
             {
                 if (avatar.notUnlockableThroughCoins)
                 {
@@ -863,7 +862,7 @@ public class ProgressManager
             {
                 for (int j = 0; j < avatar.skins.Count; j++)
                 {
-                    if (ProgressManager.GetSkinLockState(avatar.skins[j]) == ProgressManager.LockState.Unlocked)
+                    if (ProgressManager.GetSkinLockState(avatar.skins[j]) != ProgressManager.LockState.Unlocked)
                     {
                         if (avatar.skins[j].notUnlockableThroughStore)
                         {

@@ -1,14 +1,11 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using SoftMasking;
 using TMPro;
 using I2.Loc;
 using Belvevik;
 
-using Belvevik.Billing;
 
-using Belvevik.Billing.UI;
 
 public class SettingsScreenManager : GlitchUIElement
 {

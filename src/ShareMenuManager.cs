@@ -164,8 +164,7 @@ public class ShareMenuManager : GlitchUIElement
         yield return new WaitForEndOfFrame();
 
         // This is set after sharing but before Hide, because OnHide reads it to open the unlock
-        // menu. OnShow clears it on every open, and ShareGif never sets it, so only a photo share
-        // leads to the unlock menu.
+        // menu. OnShow clears it on every open; ShareGif sets it the same way.
         _skinToUnlock = ProgressManager.GetShareShoe();
 
         Hide();
@@ -279,6 +278,7 @@ public class ShareMenuManager : GlitchUIElement
         share.Share();
         yield return new WaitForEndOfFrame();
 
+        _skinToUnlock = ProgressManager.GetShareShoe();
         // Hide runs before the buttons are unlocked. OnHide turns the recorders and cameras off.
         Hide();
 

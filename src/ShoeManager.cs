@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GlitchLibrary;
 using UnityEngine;
 
 public class ShoeManager : MonoSingleton<ShoeManager>

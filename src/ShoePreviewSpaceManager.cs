@@ -63,7 +63,7 @@ public class ShoePreviewSpaceManager : MonoSingleton<ShoePreviewSpaceManager>
 
         skinNameText2.text = skinNameText1.text;
         
-        shoeNameText1.text = LocalizationManager.GetTranslation(skin.avatar.IAPid);
+        shoeNameText1.text = LocalizationManager.GetTranslation(skin.avatar.localizationTerm);
         shoeNameText2.text = shoeNameText1.text;
         
         DebugExtension.Blip();
@@ -119,7 +119,7 @@ public class ShoePreviewSpaceManager : MonoSingleton<ShoePreviewSpaceManager>
         
         animator.Play(_lastAnimation);
         
-        StartCoroutine( 
+        _waitForAnimationCompleteCoroutine = StartCoroutine( 
             WaitForAnimationCompleteCoroutine(true));
     }
 

@@ -1,9 +1,6 @@
 using System;
 using System.Linq;
-using ArrowKit;
 using DG.Tweening;
-using GlitchLibrary;
-using NewGraphicSettingsNamespace;
 using UnityEngine;
 
 /// <summary>
@@ -385,8 +382,7 @@ public class ShopSpaceManager : MonoSingleton<ShopSpaceManager>
     {
         var shoe = _shoes.FirstOrDefault(s => s.avatar == avatar);
         shoe.ApplySkin(skin);
-        // Twirls the selected pair, which need not be the one reskinned.
-        _currentShoe.SmallTwirl();
+        shoe.SmallTwirl();
     }
 
     public void ApplyLocksAndDefaultSkins()

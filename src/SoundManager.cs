@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
-using GlitchLibrary;
 using UnityEngine;
 using UnityEngine.Audio;
 
@@ -74,7 +73,7 @@ public class SoundManager : MonoSingleton<SoundManager>
             gameMusicSource.clip = ProgressManager.GetShoe().soundtrack;
             gameMusicSource.time = 0;
             gameMusicSource.Play();
-            gameMusicSource.volume = 1;
+            gameMusicSource.volume = 0;
             gameMusicSource.DOFade(1,1.5f);
         } else {
             gameMusicSource.DOFade(1,1.5f);
