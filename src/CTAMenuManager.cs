@@ -4,7 +4,6 @@ using System.Linq;
 using DG.Tweening;
 using I2.Loc;
 using UnityEngine;
-using UnityEngine.iOS;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
 
