@@ -150,12 +150,12 @@ public class SettingsScreenManager : GlitchUIElement
         // screen. A position of 1 scrolls the list to the top.
         if (I2.Loc.LocalizationManager.CurrentLanguageCode == "en")
         {
-            creditScreen.GetComponentInChildren<ScrollRect>().verticalNormalizedPosition = 1f;
+            creditScreen.GetComponentInChildren<ScrollRect>(true).verticalNormalizedPosition = 1f;
             creditScreen.Show();
         }
         else
         {
-            creditScreenNONENGLISH.GetComponentInChildren<ScrollRect>().verticalNormalizedPosition = 1f;
+            creditScreenNONENGLISH.GetComponentInChildren<ScrollRect>(true).verticalNormalizedPosition = 1f;
             creditScreenNONENGLISH.Show();
         }
     }

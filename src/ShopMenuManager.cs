@@ -56,7 +56,11 @@ public class ShopMenuManager : GlitchUIElement
 
     void OnPurchase(AvatarBaseSO avatar) { RefreshLocks(); }
 
-    void OnPurchase(SkinSO skin) { RefreshLocks(); }
+    void OnPurchase(SkinSO skin)
+    {
+        space.ApplySkinSpecific(skin.avatar, skin);
+        RefreshLocks();
+    }
 
     void RefreshLocks()
     {
