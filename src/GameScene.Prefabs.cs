@@ -44,6 +44,14 @@ public static partial class GameScene
         return new RuntimeAnimatorController { name = name };
     }
 
+    // The gift space's kick clip n: half a second, its events a tenth of a second apart.
+    static AnimationClip KickClip(int n, params string[] events)
+    {
+        var clip = new AnimationClip { name = "GiftSpaceKick" + n, length = .5f };
+        clip.events = Array.ConvertAll(events, e => new AnimationEvent { functionName = e, time = .1f * (1 + Array.IndexOf(events, e)) });
+        return clip;
+    }
+
     // A box of the given size standing on its parent's origin (or at pos), drawn with its own material.
     static GameObject Model(string name, Transform parent, Color color, Vector3 size, Vector3? pos = null)
     {

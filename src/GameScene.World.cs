@@ -200,6 +200,10 @@ public static partial class GameScene
         var gift = MakeSpace<GiftSpaceManager>("Gift Space", 1, "GiftSpace");
         var space = gift.transform;
         gift.animator = AddAnimator(gift.gameObject);
+        // Each kick's clip sends its events to GiftSpaceManager; the last kick frees the shoe and bursts the coins.
+        gift.animator.runtimeAnimatorController.animationClips = new[] {
+            KickClip(1, "ShowKickParticles"), KickClip(2, "ShowKickParticles"), KickClip(3, "ShowKickParticles"),
+            KickClip(4, "ShowKickParticles", "ExplodeCoins", "DisableKinematicRigidbodyOnShoe") };
         gift.spin = Make<spin3D>("Spinner", space, s => s.transform.localPosition = Vector3.up);
         var turn = gift.spin.gameObject.AddComponent<RotateAroundHack>();
         turn.rotationAxis = Vector3.up;
@@ -256,7 +260,8 @@ public static partial class GameScene
         preview.shoeRightfolder.localPosition = Vector3.right * .3f;
         preview.floorFolder = Make("Floor", space).transform;
         preview.roombaPrefab = obstaclePrefabs["roomba"].gameObject;
-        previewPngCamera = MakeCamera("Preview PNG Camera", space, new Vector3(0f, 1f, -3f), new Vector3(15f, 0f, 0f), false, new RenderTexture(1024, 1024, 24));
+        // The share screen's photo is one texture: both PNG cameras draw into it.
+        previewPngCamera = MakeCamera("Preview PNG Camera", space, new Vector3(0f, 1f, -3f), new Vector3(15f, 0f, 0f), false, actionReplayPngCamera.targetTexture);
         previewGifCamera = MakeCamera("Preview GIF Camera", space, new Vector3(0f, 1f, -3f), new Vector3(15f, 0f, 0f), false, new RenderTexture(320, 320, 24));
         previewGifRecorder = previewGifCamera.gameObject.AddComponent<Moments.Recorder>();
         var canvas = Make("Name Canvas", space, typeof(RectTransform), typeof(Canvas));

@@ -49,6 +49,7 @@ namespace UnityEngine
                 }
             foreach (var b in behaviours.ToArray()) if (b.m_Started && M(b.GetType()).Update is MethodInfo u && !b.m_Dead && b.isActiveAndEnabled) Call(b, u);
             Routines(false);
+            Animator.Step();
             foreach (var i in invokes.ToArray())
                 if (i.t <= Time.time && invokes.Remove(i) && !i.o.m_Dead) Call(i.o, Find(i.o.GetType(), i.m));
             foreach (var b in behaviours.ToArray()) if (b.m_Started && M(b.GetType()).LateUpdate is MethodInfo u && !b.m_Dead && b.isActiveAndEnabled) Call(b, u);
