@@ -74,6 +74,8 @@ public class FootController : MonoBehaviour
         ShowHideIndicator(false);
         otherFoot.ShowHideIndicator(false);
         if (gm.steppedInPoop) Flair(ShoeManager.FlairType.onDrop);
+        // In the tutorial an illegal step is undone at once, before the tutorial takes it for a step (it never ends the run).
+        if (TutorialManager.i.isActive) CheckGround();
     }
 
     // The foot follows the finger's movement on the screen, so a camera that moves or turns under a

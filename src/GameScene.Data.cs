@@ -73,6 +73,7 @@ public static partial class GameScene
             foreach (var (skin, _) in skins.Where(s => s.row.avatar == a.dataName))
             {
                 skin.name = skin.IAPid;
+                for (int i = 0; i < skin.materials.Length; i++) skin.materials[i].material = Mat(skin.IAPid, skin.materials[i].color);
                 skin.avatar = a;
                 a.AddSkin(skin);
             }

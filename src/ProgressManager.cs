@@ -95,10 +95,12 @@ public class ProgressManager
                 saveFile.missionProgress[i].progress = PlayerPrefs.GetFloat(MISSIONPREFIX + i + MISSIONPROGRESSSUFFIX);
                 saveFile.missionProgress[i].tries = PlayerPrefs.GetInt(MISSIONPREFIX + i + MISSIONTRIESSUFFIX);
 
-                // Deleted so each slot is imported only once.
+                // Deleted so each slot is imported only once, and saved so that the next load of the
+                // cloud value keeps it.
                 PlayerPrefs.DeleteKey(prefixName);
                 PlayerPrefs.DeleteKey(MISSIONPREFIX + i + MISSIONPROGRESSSUFFIX);
                 PlayerPrefs.DeleteKey(MISSIONPREFIX + i + MISSIONTRIESSUFFIX);
+                SaveProgress();
             }
         }
     }

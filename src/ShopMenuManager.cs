@@ -64,8 +64,8 @@ public class ShopMenuManager : GlitchUIElement
 
     void RefreshLocks()
     {
-        space.ApplyLocksAndDefaultSkins();
         space.RefreshPreviewedSkins();
+        space.ApplyLocksAndDefaultSkins();
         Refresh();
     }
 

@@ -11,6 +11,7 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
         public static string identifier = "com.DefaultCompany.Game";
+        public static string deviceModel = "PC";
         public static List<string> openedUrls = new List<string>();
         public static bool quitRequested { get; internal set; }
         internal static readonly List<GameObject> objects = new List<GameObject>();          // creation order

@@ -3,6 +3,6 @@ namespace UnityEngine
 {
     public static class SystemInfo
     {
-        public static string deviceModel => "PC";
+        public static string deviceModel => Engine.deviceModel;
     }
 }
