@@ -24,30 +24,29 @@ static class Program
             if (a.Length == 0) continue;
             if (Console.IsInputRedirected) Console.WriteLine("> " + string.Join(' ', a));
             if (a[0] == "quit") break;
-            bool framed = false;
-            try { framed = Run(a); }
+            try { Run(a); }
             catch (Exception e) { Console.WriteLine($"error: {a[0]}: {e.GetType().Name}: {e.Message}"); }
-            if (!framed) Engine.Frame(Dt);
+            Engine.Frame(Dt);
         }
         Engine.Shutdown();
     }
 
     static float F(string s) => float.Parse(s, Inv);
 
-    // Runs one command; true when it ran its own frames.
-    static bool Run(string[] a)
+    // Runs one command; the caller then runs one frame.
+    static void Run(string[] a)
     {
         switch (a[0])
         {
             case "frames":
                 for (int n = int.Parse(a[1]); n > 0 && !Engine.quitRequested; n--) Engine.Frame(Dt);
-                return true;
+                break;
             case "wait":
                 // Game time; a cap on real time ends the wait when the game's clock is stopped (timeScale 0).
                 float s = F(a[1]), end = Time.time + s, cap = Time.unscaledTime + s * 4 + 1;
                 do Engine.Frame(Dt); while (Time.time < end - 1e-4f && !Engine.quitRequested && Time.unscaledTime < cap);
                 if (Time.time < end - 1e-4f) Console.WriteLine("wait: game time stopped");
-                return true;
+                break;
             case "touch":
                 int f = int.Parse(a[1]);
                 if (a[2] == "down") Engine.TouchDown(f, new Vector2(F(a[3]), F(a[4])));
@@ -70,7 +69,6 @@ static class Program
             case "world": World(); break;
             default: Console.WriteLine("error: unknown command: " + a[0]); break;
         }
-        return false;
     }
 
     static bool Shows(GlitchUIElement e) => e != null && e.enabled && e.gameObject.activeInHierarchy;
