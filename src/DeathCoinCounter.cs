@@ -20,9 +20,31 @@ public class DeathCoinCounter : MonoBehaviour
         text.text = _from.ToString();
     }
 
+    // Follows the saved coins while the death menu shows: an add counts up, a removal shows the new total.
+    void OnEnable()
+    {
+        ProgressManager.onCoinsAddedEvent += OnCoinsAdded;
+        ProgressManager.onCoinsRemovedEvent += Init;
+    }
+
+    void OnDisable()
+    {
+        ProgressManager.onCoinsAddedEvent -= OnCoinsAdded;
+        ProgressManager.onCoinsRemovedEvent -= Init;
+    }
+
+    void OnCoinsAdded(int amount)
+    {
+        Animate();
+    }
+
     public void Animate()
     {
-        StartCoroutine(Count(_from, ProgressManager.GetCoins()));
+        var to = ProgressManager.GetCoins();
+        if (_from == to) return;
+        StopAllCoroutines();
+        StartCoroutine(Count(_from, to));
+        _from = to;
     }
 
     IEnumerator Count(int from, int to)

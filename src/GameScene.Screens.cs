@@ -38,9 +38,9 @@ public static partial class GameScene
         var rt = (RectTransform)m.transform;
         rt.pivot = new Vector2(.5f, 1);
         rt.anchoredPosition = new Vector2(0, 350);
-        m.levelMissionText = Label(m, "MissionsLevel", null, .5f, .62f);
-        m.exclamation = Ui<Image>(m, "MissionsDone", .8f, .62f, 60, 60).gameObject;
         var list = Ui<RectTransform>(m, "MissionList", .5f, .42f, 1000, 330);
+        m.levelMissionText = Label(list, "MissionsLevel", null, .5f, 1.15f);
+        m.exclamation = Ui<Image>(m, "MissionsDone", .8f, .62f, 60, 60).gameObject;
         m.missionsPanel = list.gameObject;
         m.missionBlocks = new MissionUIBlock[3];
         for (int i = 0; i < 3; i++)

@@ -309,6 +309,9 @@ public static partial class GameScene
         p.middle = Full<Image>(p, "Middle");
         p.color = Color.yellow;
         p.bottomColor = Color.gray;
+        p.bottom = p.GetComponent<Image>();
+        p.pressPercentage = .25f;
+        p.RefreshStyle();
         Label(p.top, "Label", "ui.gift.collect", .5f, .5f, 240, 90);
         (p.OnButtonDown = new UnityEvent()).AddListener(g.OnPlayButtonPressed);
         return g;

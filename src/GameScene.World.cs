@@ -125,6 +125,11 @@ public static partial class GameScene
         {
             sound.generatedSources.Add(MakeSource(sound.gameObject, sound.sfxChannel));
         }
+        // The roombas' motor and beeper, built with the prefabs, are effects too.
+        foreach (var source in prefabs.GetComponentsInChildren<AudioSource>(true))
+        {
+            source.outputAudioMixerGroup = sound.sfxChannel;
+        }
         // The first run starts the current shoe's soundtrack from its beginning.
         sound.ResetOnNextPlay();
     }

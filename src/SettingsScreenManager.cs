@@ -5,8 +5,6 @@ using TMPro;
 using I2.Loc;
 using Belvevik;
 
-
-
 public class SettingsScreenManager : GlitchUIElement
 {
 

@@ -154,7 +154,7 @@ public class JobsRunTest
         Play.Walk(3);
         Play.Burn();
         int p = Mathf.FloorToInt(Game.GetDistanceWalkedThisRun() * 5);
-        Assert.Equal(new[] { "1", "Walk 20m in one run", p + "%", "2", "Play 3 runs", "1 / 3", "3", "Stomp 3 cockroaches", "0 / 3" }, Play.Texts("MissionList"));
+        Assert.Equal(new[] { "Level 1", "1", "Walk 20m in one run", p + "%", "2", "Play 3 runs", "1 / 3", "3", "Stomp 3 cockroaches", "0 / 3" }, Play.Texts("MissionList"));
         // Each level's missions done (through the debug menu): its reward, then the next level.
         Level();
         Assert.True(Play.Showing("GiftMenu"));

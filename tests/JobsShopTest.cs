@@ -98,6 +98,7 @@ public class JobsShopTest
         var skin = UiManager.i.unlockMenu.skin;
         Assert.False(skin.avatar.notUnlockableThroughCoins);
         Assert.Equal(0, ProgressManager.GetCoins());
+        Assert.Equal(ProgressManager.GetCoins().ToString(), Play.Text("CoinCounter/Coins"));
         Assert.Equal(ProgressManager.LockState.Unlocked, ProgressManager.GetSkinLockState(skin));
         Assert.Equal(skin.avatar, ProgressManager.GetShoe());
         Assert.True(ShoePreviewSpaceManager.i.gameObject.activeSelf);
