@@ -13,6 +13,10 @@ static class Program
 
     static void Main()
     {
+        // The device, from the environment: a RuntimePlatform name, the app's id and the device model.
+        if (Environment.GetEnvironmentVariable("UNITY_PLATFORM") is string platform) Engine.platform = Enum.Parse<RuntimePlatform>(platform, true);
+        Engine.identifier = Environment.GetEnvironmentVariable("UNITY_IDENTIFIER") ?? Engine.identifier;
+        Engine.deviceModel = Environment.GetEnvironmentVariable("UNITY_DEVICE_MODEL") ?? Engine.deviceModel;
         Engine.Start();
         GameScene.Load();
         Engine.Frame(Dt);
@@ -56,7 +60,7 @@ static class Program
                 break;
             case "tap":
                 var name = string.Join(' ', a[1..]);
-                if (!Engine.Tap(name)) Console.WriteLine("no such button: " + name);
+                if (!Engine.Tap(name, out bool covered)) Console.WriteLine((covered ? "covered: " : "no such button: ") + name);
                 break;
             case "key":
                 if (Enum.TryParse(a[1], true, out KeyCode k)) Engine.KeyDown(k);
@@ -78,6 +82,8 @@ static class Program
         foreach (var e in Object.FindObjectsOfType<GlitchUIElement>())
             if (Shows(e) && !Inside(e.transform.parent)) Screen(e, "");
         var g = GameManager.i;
+        // The run's distance and coins, while they show.
+        if (g.destinationPointer.gameObject.activeInHierarchy) Walk(g.destinationPointer.transform, "");
         Console.WriteLine($"run state={g.state} distance={Mathf.RoundToInt(g.GetDistanceWalkedThisRun())} coins={g.coinsCollectedThisRun} saved={ProgressManager.GetCoins()}");
     }
 

@@ -181,6 +181,8 @@ public class JobsRunTest
     static void Level()
     {
         if (Play.Showing("CoinDoublerPopup")) Play.Tap("StarterCloseButton");
+        if (UiManager.i.deathMenu.IsMissionsPanelOpen()) Play.Tap("MissionsBackButton");
+        Play.Wait(.5f);
         Play.Tap("HomeButton");
         Play.Tap("DebugButton");
         Play.Tap("DebugFinishMissions");
@@ -188,6 +190,8 @@ public class JobsRunTest
         Play.Begin();
         Play.Burn();
         Play.Until(() => GameObject.Find("RewardButton") != null, 6);
+        if (Play.Showing("CoinDoublerPopup")) Play.Tap("StarterCloseButton");
+        Play.Wait(.5f);
         Play.Tap("RewardButton");
     }
 

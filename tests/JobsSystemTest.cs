@@ -58,6 +58,7 @@ public class JobsSystemTest
         // Reset progress asks first.
         Play.Tap("ResetProgressButton");
         Play.Tap("ResetNoButton");
+        Play.Wait(.5f);
         Assert.Equal(100, ProgressManager.GetCoins());
         Play.Tap("ResetProgressButton");
         Play.Tap("ResetYesButton");
@@ -100,6 +101,7 @@ public class JobsSystemTest
         Assert.True(Play.Showing("PunchcardPopup"));
         int n = Stamps;
         Play.Tap("PunchcardSkipButton");
+        Play.Wait(.5f);
         Play.Tap("DebugAdTest");
         Play.Frames(5);
         Assert.Equal(-80, Mixer("MusicVolume"));
@@ -112,11 +114,15 @@ public class JobsSystemTest
         while (Stamps < 5)
         {
             Play.Tap("PunchcardSkipButton");
-            Play.Tap("DebugButton");
+            Play.Wait(.5f);
+            if (!Play.Showing("DebugMenu")) Play.Tap("DebugButton");
             Play.Tap("DebugPunchcard");
         }
         Play.Tap("PunchcardSkipButton");
         Assert.True(Play.Showing("GiftMenu"));
+        Play.Wait(.5f);
+        for (int i = 0; i < 3; i++) Play.Tap("GiftKickButton");
+        Play.Tap("GiftPlayButton");
         // Ten quick taps open the ad test suite; more games.
         for (int i = 0; i < 10; i++) Play.Tap("AdTestSuiteButton");
         Assert.Contains("[Heyzap] mediation test suite shown", Play.Log.ToString());
@@ -304,10 +310,10 @@ public class JobsSystemTest
         Play.Wait(2);
         Assert.True(Play.Showing("RatePopup"));
         Play.Tap("RateNoButton");
+        Play.Wait(.5f);
         Play.Tap("DebugFinishTutorial");
         Assert.True(ProgressManager.saveFile.finishedTutorial);
         Assert.Contains("\"finishedTutorial\":true", CloudVariables.PlayerProfile.FromBase64StringToString());
-        Play.Tap("DebugButton");
         Play.Tap("DebugKillFire");
         Play.Tap("DebugDisablePause");
         Play.Tap("DebugCloseButton");

@@ -6,9 +6,13 @@ public static partial class Engine
 {
     // The active GameObject with that name (the last in hierarchy order) gets pointer enter, down, up, click and exit,
     // each on it or on its nearest ancestor with a handler. False if there is no such object, a CanvasGroup over it
-    // blocks raycasts, or nothing handles the press.
-    public static bool Tap(string name)
+    // blocks raycasts, the UI raycast at its centre first hits something else (covered) or nothing, or nothing
+    // handles the press.
+    public static bool Tap(string name) => Tap(name, out _);
+
+    public static bool Tap(string name, out bool covered)
     {
+        covered = false;
         GameObject go = null;
         List<int> best = null;
         foreach (var t in Object.FindObjectsOfType<Transform>())
@@ -25,6 +29,9 @@ public static partial class Engine
             r.GetWorldCorners(c);
             e.position = new Vector2((c[0].x + c[2].x) / 2, (c[0].y + c[2].y) / 2);
         }
+        var hit = EventSystem.current.Hit(e.position);
+        covered = hit != null && !hit.transform.IsChildOf(go.transform);
+        if (hit == null || covered) return false;
         PointerEvents.Hover(e, go);
         PointerEvents.Down(e, go);
         bool pressed = e.pointerPress != null;
