@@ -37,6 +37,8 @@ public class ActionReplayManager : MonoSingleton<ActionReplayManager>
 
 	private Coroutine _fadeToBlackCoRoutine;
 
+	private Coroutine _tripPush;
+
 	private PostProcessingBehaviour _postProcessing;
 
 	private void Start()
@@ -95,6 +97,8 @@ public class ActionReplayManager : MonoSingleton<ActionReplayManager>
 		{
 			StopCoroutine(_fadeToBlackCoRoutine);
 		}
+		// The trip's pending push is dropped the same way.
+		Timer.KillTimerIfNotNull(_tripPush);
 		// Rebind returns the animator to its default pose so each replay starts from the same
 		// frame.
 		animator.Rebind();
@@ -134,7 +138,7 @@ public class ActionReplayManager : MonoSingleton<ActionReplayManager>
 		Vector3 direction = -(footParent.position - obstacleParent.position).normalized;
 		// The push waits half a second so the instantiated shoe is in place before physics acts on
 		// it.
-		Timer.DelayedExecute(delegate
+		_tripPush = Timer.DelayedExecute(delegate
 		{
 			footParent.GetComponent<Rigidbody>().AddForceAtPosition(direction * force, footParent.position);
 			footParent.GetComponent<Rigidbody>().AddTorque(Random.insideUnitSphere * torqueForce, ForceMode.VelocityChange);

@@ -12,11 +12,16 @@ public class AutoApplyPostProcessing : MonoBehaviour
 
     private void Awake()
     {
-        // Static event: one ApplyPostProcessing call updates every instance that has already run
-        // Awake.
+        // Static event: one ApplyPostProcessing call updates every live instance that has run
+        // Awake; OnDestroy takes the instance off again.
         OnApplyPostProcessingEvent += Apply;
         _postProcessing = this.RequireComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>();
         _cameraShader = this.RequireComponent<PostProcessCameraShader>();
+    }
+
+    private void OnDestroy()
+    {
+        OnApplyPostProcessingEvent -= Apply;
     }
 
     public static void ApplyPostProcessing()

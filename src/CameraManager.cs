@@ -105,8 +105,8 @@ public class CameraManager : MonoSingleton<CameraManager>
 		DebugExtension.DrawPoint(vector2, 20f, Color.red, 1000f);
 		DebugExtension.DrawPoint(vector, 20f, Color.red, 1000f);
 		_focusCoroutine = StartCoroutine(focusCoroutine(focus, base.transform.position + vector4));
-		// Setting this flag pauses tilt steering in Update; the coroutine runs until Reset stops
-		// it, because ResetFocus only clears the flag.
+		// Setting this flag pauses tilt steering in Update; the coroutine runs until Reset or
+		// ResetFocus stops it.
 		_focusing = true;
 	}
 
@@ -132,6 +132,10 @@ public class CameraManager : MonoSingleton<CameraManager>
 	public void ResetFocus()
 	{
 		_focusing = false;
+		if (_focusCoroutine != null)
+		{
+			StopCoroutine(_focusCoroutine);
+		}
 	}
 
 	public void ResetOffset()

@@ -36,6 +36,11 @@ public class LocalizeTmproMaterialPresetSetter : MonoBehaviour
         OnLocalizeCallback();
     }
 
+    private void OnDestroy()
+    {
+        LocalizationManager.OnLocalizeEvent -= OnLocalizeCallback;
+    }
+
     public void OnLocalizeCallback()
     {
         Material mat = null;

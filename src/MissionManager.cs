@@ -116,7 +116,8 @@ public class MissionManager : MonoSingleton<MissionManager>
             }
         }
 
-        activeMissions = loadedMissions.ToArray();
+        // Past the list's end, LoadMissions has marked the missions finished and emptied them.
+        if (!isFinished) activeMissions = loadedMissions.ToArray();
     }
 
     /// <summary>

@@ -644,13 +644,14 @@ public class ProgressManager
     }
 
     /// <summary>
-    /// With forceUnlockShoe true, unlocking any skin also unlocks its shoe and that shoe's default
-    /// skin. Each of these steps saves and posts its own mission event.
+    /// With forceUnlockShoe true, unlocking any skin also unlocks its shoe, when Locked, and that
+    /// shoe's default skin. Each of these steps saves; the shoe and each other skin post one mission
+    /// event, and a default skin, which comes with its shoe, posts none.
     /// </summary>
     public static void UnlockSkin(SkinSO skin, bool forceUnlockShoe = true)
     {
         saveFile.unlockedSkins[skin.IAPid] = 0;
-        if (forceUnlockShoe)
+        if (forceUnlockShoe && GetShoeLockState(skin.avatar) == LockState.Locked)
         {
             UnlockShoe(skin.avatar);
         }
@@ -664,7 +665,8 @@ public class ProgressManager
 
         AchievementsManager.ReportSkinUnlock();
 
-        MonoSingleton<MissionManager>.i.PostEvent(MissionManager.MissionEvent.unlockShoes, 1f);
+        if (skin != skin.avatar.defaultSkin)
+            MonoSingleton<MissionManager>.i.PostEvent(MissionManager.MissionEvent.unlockShoes, 1f);
     }
 
     public static void AddCoins(int amount)

@@ -11,7 +11,7 @@ public class ScrollRawImage : MonoBehaviour
 
 	private Vector2 _offset;
 
-	private void Start()
+	private void Awake()
 	{
 		if (image == null)
 		{

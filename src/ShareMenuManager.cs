@@ -141,6 +141,7 @@ public class ShareMenuManager : GlitchUIElement
         tex2D.Apply();
 
         var bytes = tex2D.EncodeToPNG();
+        Destroy(tex2D);
         File.WriteAllBytes(GetPhotoPath(), bytes);
         MonoSingleton<AnalyticsManager>.i.SocialShare(_state.ToString(), false);
 

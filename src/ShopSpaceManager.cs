@@ -81,10 +81,10 @@ public class ShopSpaceManager : MonoSingleton<ShopSpaceManager>
                     continue;
                 }
 
-                // The selected pair moves in front of the camera anchor, at the anchor's x, raised
-                // by its avatar's Y modifier.
-                var destination = (cameraAnchor.forward * cameraNearnessForwardMax).withX(this.cameraAnchor.transform.localPosition.x).addY(shoe.avatar.shopYposModifier);
-                shoe.GetFocus( cameraNearnessScaleMax * shoe.avatar.shopScaleModifier, destination );
+                // The selected pair stays in front of the camera anchor, at the anchor's x, with
+                // the inspect scale and no Y modifier, as InspectStart placed it.
+                var destination = (cameraAnchor.forward * cameraNearnessForwardMax).withX(this.cameraAnchor.transform.localPosition.x);
+                shoe.GetFocus( cameraNearnessScaleInspectMax * shoe.avatar.shopScaleModifier, destination );
             }
             
         } else {

@@ -33,6 +33,7 @@ public class JobsShopTest
         var turn = Pair("Sneaker").transform.rotation;
         Drag(900, 1000);
         Assert.NotEqual(turn, Pair("Sneaker").transform.rotation);
+        Assert.Equal(1.8f, Pair("Sneaker").transform.localScale.x, 2);
         Play.Tap("InspectButton");
         // A swipe scrolls the carousel; a tap selects the pair nearest to it.
         Drag(1500, 600);

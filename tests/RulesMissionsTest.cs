@@ -44,6 +44,14 @@ public class RulesMissionsTest
         for (int i = 0; i < 3; i++) m.PostEvent(MissionEvent.ballKick);
         m.PostEvent(MissionEvent.newRunStarted);
         Assert.Equal((2f, 1), (GetMissionProgress(0), done));
+        // An unlock counts once: a shoe with its default skin, a skin of an owned shoe.
+        var loafer = Kit.Game.avatarList.avatars.First(a => a.dataName == "Loafer");
+        Give(9, 4, 7);
+        UnlockShoe(loafer);
+        var shoe = GetMissionProgress(0);
+        Give(9, 4, 7);
+        UnlockSkin(loafer.skins[1]);
+        Assert.Equal((1f, 1f), (shoe, GetMissionProgress(0)));
     }
 
     [Fact]
