@@ -56,9 +56,9 @@ public class ActionReplayManager : MonoSingleton<ActionReplayManager>
 			footFire1Parent.gameObject.SetActive(true);
 			footFire2Parent.gameObject.SetActive(true);
 			fireEffect.gameObject.SetActive(true);
-			GameObject gameObject = Object.Instantiate(MonoSingleton<FireManager>.i.GetCorrectFireFXPrefab(), fireEffect);
+			GameObject fireFx = Object.Instantiate(MonoSingleton<FireManager>.i.GetCorrectFireFXPrefab(), fireEffect);
 			// The effect must sit in the replay layer so that only the replay camera renders it.
-			gameObject.gameObject.SetLayer(LayerMask.NameToLayer("ActionReplaySpace"));
+			fireFx.SetLayer(LayerMask.NameToLayer("ActionReplaySpace"));
 			SetUpFire();
 		}
 		else
@@ -112,26 +112,26 @@ public class ActionReplayManager : MonoSingleton<ActionReplayManager>
 		obstacleParent.rotation = Quaternion.Euler(0f, Random.Range(0, 360), 0f);
 		Object.Destroy(spawnedFoot);
 		obstacleParent.Clear();
-		GameObject gameObject = MonoSingleton<GameManager>.i.hitObstacle.gameObject;
+		GameObject hitObstacle = MonoSingleton<GameManager>.i.hitObstacle.gameObject;
 		GameObject safeShoePrefab = MonoSingleton<GameManager>.i.lastShoeToStartARun.avatar.GetSafeShoePrefab(left: false);
-		GameObject gameObject2 = Object.Instantiate(gameObject, obstacleParent);
-		gameObject2.transform.ResetLocal();
-		gameObject2.transform.localScale = Vector3.one * obstacleScale;
-		ActionReplaySettings actionReplaySettings = gameObject2.GetComponent<ActionReplaySettings>();
+		GameObject obstacle = Object.Instantiate(hitObstacle, obstacleParent);
+		obstacle.transform.ResetLocal();
+		obstacle.transform.localScale = Vector3.one * obstacleScale;
+		ActionReplaySettings actionReplaySettings = obstacle.GetComponent<ActionReplaySettings>();
 		if (actionReplaySettings == null)
 		{
-			actionReplaySettings = gameObject2.AddComponent<ActionReplaySettings>();
+			actionReplaySettings = obstacle.AddComponent<ActionReplaySettings>();
 		}
 		actionReplaySettings.Prepare();
-		GameObject gameObject3 = Object.Instantiate(safeShoePrefab, footParent);
-		gameObject3.transform.ResetLocal();
-		gameObject3.transform.localScale = Vector3.one * footScale;
-		gameObject3.GetComponent<ShoeModel>().ApplySkin(MonoSingleton<GameManager>.i.lastShoeToStartARun, forFire: true, useTransparancy: false);
-		spawnedFoot = gameObject3;
-		gameObject2.SetLayer(footParent.gameObject.layer);
+		GameObject shoe = Object.Instantiate(safeShoePrefab, footParent);
+		shoe.transform.ResetLocal();
+		shoe.transform.localScale = Vector3.one * footScale;
+		shoe.GetComponent<ShoeModel>().ApplySkin(MonoSingleton<GameManager>.i.lastShoeToStartARun, forFire: true, useTransparancy: false);
+		spawnedFoot = shoe;
+		obstacle.SetLayer(footParent.gameObject.layer);
 		// The shoe takes the obstacle's layer, which was just set to the foot parent's layer, so
 		// both render on the same layer.
-		gameObject3.SetLayer(gameObject2.gameObject.layer);
+		shoe.SetLayer(obstacle.layer);
 		float force = MonoSingleton<GameManager>.i.settings.actionReplay.shoeForce.Random();
 		float torqueForce = MonoSingleton<GameManager>.i.settings.actionReplay.shoeForceTorque.Random();
 		// This points from the foot toward the obstacle, pushing the shoe into what it tripped on.
@@ -152,33 +152,33 @@ public class ActionReplayManager : MonoSingleton<ActionReplayManager>
 		// The left shoe of the current shoe is used here, unlike the trip replay, which
 		// uses the shoe that started the run.
 		GameObject safeShoePrefab = ProgressManager.GetShoe().GetSafeShoePrefab(left: true);
-		GameObject gameObject = Object.Instantiate(safeShoePrefab, footFire1Parent);
-		gameObject.transform.ResetLocal();
-		gameObject.transform.localScale = Vector3.one * footScale;
-		spawnedFoot1 = gameObject;
-		GameObject gameObject2 = Object.Instantiate(safeShoePrefab, footFire2Parent);
-		gameObject2.transform.ResetLocal();
-		gameObject2.transform.localScale = Vector3.one * footScale;
-		spawnedFoot2 = gameObject2;
+		GameObject foot1 = Object.Instantiate(safeShoePrefab, footFire1Parent);
+		foot1.transform.ResetLocal();
+		foot1.transform.localScale = Vector3.one * footScale;
+		spawnedFoot1 = foot1;
+		GameObject foot2 = Object.Instantiate(safeShoePrefab, footFire2Parent);
+		foot2.transform.ResetLocal();
+		foot2.transform.localScale = Vector3.one * footScale;
+		spawnedFoot2 = foot2;
 		// Only the first copy is drawn with transparency, so the two copies differ in look.
-		gameObject.GetComponent<ShoeModel>().ApplySkin(ProgressManager.GetPreferredShoeSkin(ProgressManager.GetShoe()), forFire: true, useTransparancy: true);
-		gameObject2.GetComponent<ShoeModel>().ApplySkin(ProgressManager.GetPreferredShoeSkin(ProgressManager.GetShoe()), forFire: true, useTransparancy: false);
+		foot1.GetComponent<ShoeModel>().ApplySkin(ProgressManager.GetPreferredShoeSkin(ProgressManager.GetShoe()), forFire: true, useTransparancy: true);
+		foot2.GetComponent<ShoeModel>().ApplySkin(ProgressManager.GetPreferredShoeSkin(ProgressManager.GetShoe()), forFire: true, useTransparancy: false);
 		_fireSequence = DOTween.Sequence();
 		// The effect sweeps 40 units to negative local x over 2 seconds, easing out so it slows as
 		// it arrives.
-		_fireSequence.Insert(0f, fireEffect.DOLocalMoveX(fireEffect.localPosition.x + -40f, 2f).SetEase(Ease.OutCirc));
+		_fireSequence.Insert(0f, fireEffect.DOLocalMoveX(fireEffect.localPosition.x - 40f, 2f).SetEase(Ease.OutCirc));
 		_fireSequence.InsertCallback(0.5f, delegate
 		{
-			Vector3 vector = Vector3.up * 500f + Random.insideUnitSphere * 100f;
+			Vector3 push = Vector3.up * 500f + Random.insideUnitSphere * 100f;
 			// This large negative multiplier is applied to a random unit vector, so the spin axis
 			// is random and the sign carries no fixed direction.
-			int num = -150000;
+			int torque = -150000;
 			// Both shoes are pushed at the trip foot's position rather than their own, so the
 			// force also adds spin around that point.
-			footFire2Parent.GetComponent<Rigidbody>().AddForceAtPosition(vector, footParent.position);
-			footFire2Parent.GetComponent<Rigidbody>().AddTorque(Random.insideUnitSphere * num);
-			footFire1Parent.GetComponent<Rigidbody>().AddForceAtPosition(vector, footParent.position);
-			footFire1Parent.GetComponent<Rigidbody>().AddTorque(Random.insideUnitSphere * num);
+			footFire2Parent.GetComponent<Rigidbody>().AddForceAtPosition(push, footParent.position);
+			footFire2Parent.GetComponent<Rigidbody>().AddTorque(Random.insideUnitSphere * torque);
+			footFire1Parent.GetComponent<Rigidbody>().AddForceAtPosition(push, footParent.position);
+			footFire1Parent.GetComponent<Rigidbody>().AddTorque(Random.insideUnitSphere * torque);
 			// Only the fire type chars the shoes to black; snow, pool and space leave their colour
 			// unchanged.
 			if (ProgressManager.GetShoe().fireType == FireManager.FireTypes.fire)
@@ -187,8 +187,8 @@ public class ActionReplayManager : MonoSingleton<ActionReplayManager>
 			}
 		});
 		_fireSequence.Play();
-		gameObject.SetLayer(footParent.gameObject.layer);
-		gameObject2.SetLayer(footParent.gameObject.layer);
+		foot1.SetLayer(footParent.gameObject.layer);
+		foot2.SetLayer(footParent.gameObject.layer);
 	}
 
 	/// <summary>

@@ -30,7 +30,7 @@ public class CameraManager : MonoSingleton<CameraManager>
 
 	private void Start()
 	{
-		startRotation = base.transform.rotation;
+		startRotation = transform.rotation;
 		lastRotation = startRotation.eulerAngles.y;
 	}
 
@@ -51,20 +51,20 @@ public class CameraManager : MonoSingleton<CameraManager>
 		{
 			// Each frame applies only the change in tilt since the last frame, so lastRotation
 			// must be updated even when no pivot is set.
-			float num = MonoSingleton<SmoofGyroManager>.i.GetDeviceOrientationZ();
+			float currentRotation = MonoSingleton<SmoofGyroManager>.i.GetDeviceOrientationZ();
 			if (currentPivot != null)
 			{
-				base.transform.RotateAround(currentPivot.transform.position, Vector3.up, 0f - (num - lastRotation));
+				transform.RotateAround(currentPivot.transform.position, Vector3.up, -(currentRotation - lastRotation));
 				if (enableMagnetism)
 				{
-					float num2 = MonoSingleton<GameManager>.i.settings.game.cameraMagnetismStrength * Time.deltaTime;
+					float magnetismStep = MonoSingleton<GameManager>.i.settings.game.cameraMagnetismStrength * Time.deltaTime;
 					// Correction starts only when the offset exceeds both this frame's step and
 					// the tolerance, so it cannot overshoot zero and stops inside the dead zone.
-					if ((_worldOffset > num2 && _worldOffset > MonoSingleton<GameManager>.i.settings.game.cameraMagnetismTolerance) || (_worldOffset < (0f - num2) && _worldOffset < (0f - MonoSingleton<GameManager>.i.settings.game.cameraMagnetismTolerance)))
+					if ((_worldOffset > magnetismStep && _worldOffset > MonoSingleton<GameManager>.i.settings.game.cameraMagnetismTolerance) || (_worldOffset < -magnetismStep && _worldOffset < -MonoSingleton<GameManager>.i.settings.game.cameraMagnetismTolerance))
 					{
-						num2 *= Mathf.Sign(_worldOffset);
-						_worldOffset -= num2;
-						base.transform.RotateAround(currentPivot.transform.position, Vector3.up, num2);
+						magnetismStep *= Mathf.Sign(_worldOffset);
+						_worldOffset -= magnetismStep;
+						transform.RotateAround(currentPivot.transform.position, Vector3.up, magnetismStep);
 					}
 				}
 			}
@@ -72,9 +72,9 @@ public class CameraManager : MonoSingleton<CameraManager>
 			{
 				// With no pivot the tilt is saved up as an offset, and magnetism later rotates it
 				// away step by step once a pivot exists.
-				_worldOffset += Mathf.DeltaAngle(num, lastRotation);
+				_worldOffset += Mathf.DeltaAngle(currentRotation, lastRotation);
 			}
-			lastRotation = num;
+			lastRotation = currentRotation;
 		}
 	}
 
@@ -88,23 +88,23 @@ public class CameraManager : MonoSingleton<CameraManager>
 		// The safe rect is safezone × screen height tall; its width is the screen width minus the
 		// height margin, so both margins are equal. For example, 1080×1920 at 0.5 gives 960 tall
 		// and 120 wide.
-		float num = (float)Screen.height * MonoSingleton<GameManager>.i.settings.gfx.hitFocusCameraSafezone;
-		float num2 = (float)Screen.width - ((float)Screen.height - num);
-		Vector3 center = new Vector3((float)Screen.width / 2f, (float)Screen.height / 2f, 0f);
-		Vector3 size = new Vector3(num2, num, 100f);
-		Vector3 size2 = new Vector3(Screen.width, Screen.height, 100f);
-		_safeScreenRect = new Bounds(center, size);
-		Bounds screenBounds = new Bounds(center, size2);
-		Vector3 vector = cam.WorldToScreenPoint(focus.position).withZ(0f);
-		Vector3 vector2 = _safeScreenRect.ClosestPoint(vector).withZ(0f);
-		Vector3 vector3 = cam.ScreenToWorldPoint(vector2);
+		float safeHeight = Screen.height * MonoSingleton<GameManager>.i.settings.gfx.hitFocusCameraSafezone;
+		float safeWidth = Screen.width - (Screen.height - safeHeight);
+		Vector3 center = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		Vector3 safeSize = new Vector3(safeWidth, safeHeight, 100f);
+		Vector3 screenSize = new Vector3(Screen.width, Screen.height, 100f);
+		_safeScreenRect = new Bounds(center, safeSize);
+		Bounds screenBounds = new Bounds(center, screenSize);
+		Vector3 focusScreen = cam.WorldToScreenPoint(focus.position).withZ(0f);
+		Vector3 destinationScreen = _safeScreenRect.ClosestPoint(focusScreen).withZ(0f);
+		Vector3 destinationWorld = cam.ScreenToWorldPoint(destinationScreen);
 		// Y is flattened so the camera moves only over the floor plane and keeps its height.
-		Vector3 vector4 = (focus.position - vector3).withY(0f);
+		Vector3 directionWorld = (focus.position - destinationWorld).withY(0f);
 		DebugExtension.DrawBounds(_safeScreenRect, Color.cyan, 1000f);
 		DebugExtension.DrawBounds(screenBounds, Color.magenta, 1000f);
-		DebugExtension.DrawPoint(vector2, 20f, Color.red, 1000f);
-		DebugExtension.DrawPoint(vector, 20f, Color.red, 1000f);
-		_focusCoroutine = StartCoroutine(focusCoroutine(focus, base.transform.position + vector4));
+		DebugExtension.DrawPoint(destinationScreen, 20f, Color.red, 1000f);
+		DebugExtension.DrawPoint(focusScreen, 20f, Color.red, 1000f);
+		_focusCoroutine = StartCoroutine(focusCoroutine(focus, transform.position + directionWorld));
 		// Setting this flag pauses tilt steering in Update; the coroutine runs until Reset or
 		// ResetFocus stops it.
 		_focusing = true;
@@ -120,11 +120,11 @@ public class CameraManager : MonoSingleton<CameraManager>
 			Vector3 directionWorld = (focus.position - destinationWorld).withY(0f);
 			// The offset is recomputed every frame, so the glide follows a moving focus; the
 			// destination argument is never read.
-			base.transform.position = Vector3.Lerp(base.transform.position, base.transform.position + directionWorld, MonoSingleton<GameManager>.i.settings.gfx.hitFocusCameraSpeed * Time.deltaTime);
+			transform.position = Vector3.Lerp(transform.position, transform.position + directionWorld, MonoSingleton<GameManager>.i.settings.gfx.hitFocusCameraSpeed * Time.deltaTime);
 			// This also eases the heading back toward the start rotation while keeping the focus
 			// in view.
-			float delta = Mathf.DeltaAngle(base.transform.rotation.eulerAngles.y, startRotation.eulerAngles.y);
-			base.transform.RotateAround(focus.position, Vector3.up, delta * MonoSingleton<GameManager>.i.settings.gfx.hitFocusCameraRotationSpeed * Time.deltaTime);
+			float delta = Mathf.DeltaAngle(transform.rotation.eulerAngles.y, startRotation.eulerAngles.y);
+			transform.RotateAround(focus.position, Vector3.up, delta * MonoSingleton<GameManager>.i.settings.gfx.hitFocusCameraRotationSpeed * Time.deltaTime);
 			yield return null;
 		}
 	}
@@ -145,6 +145,6 @@ public class CameraManager : MonoSingleton<CameraManager>
 
 	public float GetRelativeRotation()
 	{
-		return base.transform.eulerAngles.y;
+		return transform.eulerAngles.y;
 	}
 }

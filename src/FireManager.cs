@@ -32,10 +32,10 @@ public class FireManager : MonoSingleton<FireManager>
 	public void Reset()
 	{
 		_resettable.Reset();
-		base.transform.Clear();
+		transform.Clear();
 		// The old effect children are removed before a new one is spawned, so only one effect is
 		// ever present.
-		Object.Instantiate(GetCorrectFireFXPrefab(), base.transform);
+		Object.Instantiate(GetCorrectFireFXPrefab(), transform);
 	}
 
 	private void Update()
@@ -51,16 +51,16 @@ public class FireManager : MonoSingleton<FireManager>
 	private void DangerUpdate()
 	{
 		fireSpeed = GetFireSpeed();
-		base.transform.position = base.transform.position.withX(MonoSingleton<CameraManager>.i.cam.transform.position.x);
-		float num = MonoSingleton<CameraManager>.instance.transform.position.z - base.transform.position.z;
+		transform.position = transform.position.withX(MonoSingleton<CameraManager>.i.cam.transform.position.x);
+		float distanceBehindCamera = MonoSingleton<CameraManager>.instance.transform.position.z - transform.position.z;
 		// If the hazard falls more than the maximum distance behind the camera, it snaps to that
 		// distance and skips moving this frame, so it can never lag far behind.
-		if (num > MonoSingleton<GameManager>.i.settings.game.fireMaxDistanceFromFeet)
+		if (distanceBehindCamera > MonoSingleton<GameManager>.i.settings.game.fireMaxDistanceFromFeet)
 		{
-			base.transform.position = base.transform.position.withZ(MonoSingleton<CameraManager>.i.cam.transform.position.z - MonoSingleton<GameManager>.i.settings.game.fireMaxDistanceFromFeet);
+			transform.position = transform.position.withZ(MonoSingleton<CameraManager>.i.cam.transform.position.z - MonoSingleton<GameManager>.i.settings.game.fireMaxDistanceFromFeet);
 			return;
 		}
-		base.transform.position += Vector3.forward * fireSpeed * Time.deltaTime;
+		transform.position += Vector3.forward * fireSpeed * Time.deltaTime;
 	}
 
 	private float GetFireSpeed()

@@ -39,10 +39,10 @@ public class FloorManager : MonoSingleton<FloorManager>
 	public void Regenerate()
 	{
 		Cleanup();
-		GameObject obj = Object.Instantiate(MonoSingleton<GameManager>.instance.avatar.floorPrefab.gameObject, _world);
-		obj.name = "Floor";
-		obj.transform.position = Vector3.zero.withY(floorY);
-		_floor = obj.transform;
+		GameObject floor = Object.Instantiate(MonoSingleton<GameManager>.instance.avatar.floorPrefab.gameObject, _world);
+		floor.name = "Floor";
+		floor.transform.position = Vector3.zero.withY(floorY);
+		_floor = floor.transform;
 		for (int i = 0; i < 3; i++)
 		{
 			for (int j = 0; j < 3; j++)
@@ -51,12 +51,12 @@ public class FloorManager : MonoSingleton<FloorManager>
 				// duplicate.
 				if (i != 1 || j != 1)
 				{
-					GameObject obj2 = Object.Instantiate(MonoSingleton<GameManager>.instance.avatar.floorPrefab.gameObject, _world);
-					obj2.name = "Floor";
-					obj2.transform.SetParent(obj.transform);
+					GameObject tile = Object.Instantiate(MonoSingleton<GameManager>.instance.avatar.floorPrefab.gameObject, _world);
+					tile.name = "Floor";
+					tile.transform.SetParent(floor.transform);
 					// The offsets are in the parent's local units and axes, so the prefab's scale
 					// and rotation decide the real tile spacing.
-					obj2.transform.localPosition = new Vector3(i - 1, j - 1, 0f);
+					tile.transform.localPosition = new Vector3(i - 1, j - 1, 0f);
 				}
 			}
 		}
@@ -64,13 +64,13 @@ public class FloorManager : MonoSingleton<FloorManager>
 
 	private void Update()
 	{
-		if (MonoSingleton<CameraManager>.IsInstantiatedAndAwake() && !(_floor == null))
+		if (MonoSingleton<CameraManager>.IsInstantiatedAndAwake() && _floor != null)
 		{
 			// Rounding to the nearest multiple of gridsize moves the floor in whole steps, so the
 			// tiles appear fixed in the world; with gridsize 10, x = 14 snaps to 10 and x = 16 to
 			// 20.
-			float x = Mathf.Round(MonoSingleton<CameraManager>.instance.transform.position.x / (float)gridsize) * (float)gridsize;
-			float z = Mathf.Round(MonoSingleton<CameraManager>.instance.transform.position.z / (float)gridsize) * (float)gridsize;
+			float x = Mathf.Round(MonoSingleton<CameraManager>.instance.transform.position.x / gridsize) * gridsize;
+			float z = Mathf.Round(MonoSingleton<CameraManager>.instance.transform.position.z / gridsize) * gridsize;
 			_floor.position = new Vector3(x, floorY, z);
 		}
 	}
