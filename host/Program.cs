@@ -80,7 +80,7 @@ static class Program
     static void Screens()
     {
         foreach (var e in Object.FindObjectsOfType<GlitchUIElement>())
-            if (Shows(e) && !Inside(e.transform.parent)) Screen(e, "");
+            if (Shows(e) && !Inside(e.transform.parent)) PrintScreen(e, "");
         var g = GameManager.i;
         // The run's distance and coins, while they show.
         if (g.destinationPointer.gameObject.activeInHierarchy) Walk(g.destinationPointer.transform, "");
@@ -90,7 +90,7 @@ static class Program
     static bool Inside(Transform t) => t != null && (Shows(t.GetComponent<GlitchUIElement>()) || Inside(t.parent));
 
     // A showing screen: its texts and buttons in hierarchy order, showing screens inside it nested.
-    static void Screen(GlitchUIElement e, string ind)
+    static void PrintScreen(GlitchUIElement e, string ind)
     {
         Console.WriteLine($"{ind}screen {e.name}{(e.isShowing ? "" : " (active)")}");
         Walk(e.transform, ind + "  ");
@@ -102,7 +102,7 @@ static class Program
         {
             if (!c.gameObject.activeSelf) continue;
             var e = c.GetComponent<GlitchUIElement>();
-            if (Shows(e)) { Screen(e, ind); continue; }
+            if (Shows(e)) { PrintScreen(e, ind); continue; }
             var b = c.GetComponent<GlitchUIButton>();
             // A button shows with its toggle state and its labels; other texts show on their own.
             if (b != null && b.enabled)
@@ -121,21 +121,21 @@ static class Program
 
     static string Text(TextMeshProUGUI x) => x.text.Trim().Replace("\n", " / ");
 
-    static string P(Vector3 p) => $"{Mathf.RoundToInt(p.x)},{Mathf.RoundToInt(p.y)}";
+    static string Point(Vector3 p) => $"{Mathf.RoundToInt(p.x)},{Mathf.RoundToInt(p.y)}";
 
     static void World()
     {
         var cam = CameraManager.i.cam;
         foreach (var f in GameManager.i.feet)
-            Console.WriteLine($"foot {f.name} {f.state} {P(cam.WorldToScreenPoint(f.transform.position))}");
+            Console.WriteLine($"foot {f.name} {f.state} {Point(cam.WorldToScreenPoint(f.transform.position))}");
         var h = FireManager.i.transform.position;
         Console.WriteLine($"hazard z={h.z.ToString("0.0", Inv)} y={Mathf.RoundToInt(cam.WorldToScreenPoint(h).y)}");
         foreach (var o in Object.FindObjectsOfType<Obstacle>())
         {
             var p = cam.WorldToScreenPoint(o.transform.position);
-            if (p.x < 0 || p.y < 0 || p.x > UnityEngine.Screen.width || p.y > UnityEngine.Screen.height) continue;
+            if (p.x < 0 || p.y < 0 || p.x > Screen.width || p.y > Screen.height) continue;
             var r = o.GetComponent<RoombaBehavior>();
-            Console.WriteLine($"obstacle {o.name} {LayerMask.LayerToName(o.gameObject.layer)} {P(p)}{(r != null ? " " + r.type : "")}");
+            Console.WriteLine($"obstacle {o.name} {LayerMask.LayerToName(o.gameObject.layer)} {Point(p)}{(r != null ? " " + r.type : "")}");
         }
     }
 }

@@ -21,7 +21,7 @@ public static class AchievementsExtensions
 		}
 		else
 		{
-			ach.Increment((double)current, (double)goal, null);
+			ach.Increment(current, goal, null);
 		}
 	}
 }

@@ -45,7 +45,7 @@ public class ActionReplaySettings : MonoBehaviour
                 // collider.
                 if (meshFilter.mesh.triangles.Length >= 256)
                 {
-                    var bCollider = meshFilter.gameObject.AddComponent<BoxCollider>();
+                    meshFilter.gameObject.AddComponent<BoxCollider>();
                 }
                 else
                 {

@@ -99,12 +99,12 @@ public class AdManager : MonoSingleton<AdManager>
             HZIncentivizedAd.Fetch();
         }
 
-        InitBelvevikNewsAfterGpdr();
+        InitBelvevikNewsAfterGdpr();
         // Set last; show requests made before this point take the not-initialized branch.
         IsInitialized = true;
     }
 
-    private void InitBelvevikNewsAfterGpdr()
+    private void InitBelvevikNewsAfterGdpr()
     {
         // The flag passed is the inverse of tracking allowed: true means no tracking.
         Debug.LogFormat("[AdManager] Initializing BelvevikNews with gdpr = {0}", !Gdpr.IsTrackingAllowed);

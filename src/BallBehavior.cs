@@ -40,11 +40,11 @@ public class BallBehavior : MonoBehaviour
         // Horizontal direction from the foot to the ball. For example, a foot at (0,0,0) and a
         // ball at (2,5,0) give (1,0,0). If the foot is directly above the ball, this is zero and
         // no push results.
-        var team = -(foot.transform.position - transform.position).withY(0).normalized;
-        _rigidbody.AddForce(team * MonoSingleton<GameManager>.i.settings.obstacle.ball.kickForce, ForceMode.Force);
+        var kickDirection = -(foot.transform.position - transform.position).withY(0).normalized;
+        _rigidbody.AddForce(kickDirection * MonoSingleton<GameManager>.i.settings.obstacle.ball.kickForce, ForceMode.Force);
         // Torque about the push direction turned 90° around Y, which spins the ball so it rolls
         // the way it is pushed.
-        _rigidbody.AddTorque(Quaternion.Euler(0, 90, 0) * team * MonoSingleton<GameManager>.i.settings.obstacle.ball.kickForceRotational, ForceMode.Force);
+        _rigidbody.AddTorque(Quaternion.Euler(0, 90, 0) * kickDirection * MonoSingleton<GameManager>.i.settings.obstacle.ball.kickForceRotational, ForceMode.Force);
         MonoSingleton<MissionManager>.i.PostEvent(MissionManager.MissionEvent.ballKick, 1f);
         // _kicks is per ball, so this sends the running total of kicks on this ball.
         MonoSingleton<MissionManager>.i.PostEvent(MissionManager.MissionEvent.ballKicksOnSameBall, _kicks);

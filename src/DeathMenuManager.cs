@@ -108,7 +108,7 @@ public class DeathMenuManager : GlitchUIElement
         
         // The rounded distance is stored first so IsNewTopScore compares against an updated best
         // that equals it on a new record.
-        var dist = (int)Mathf.RoundToInt(GameManager.i.GetDistanceWalkedThisRun());
+        var dist = Mathf.RoundToInt(GameManager.i.GetDistanceWalkedThisRun());
         
         ProgressManager.SetBestDistance(dist);
         LeaderboardManager.ReportDistance(dist);

@@ -43,17 +43,15 @@ public class DebugScreenManager : GlitchUIElement
 
 	public void OnKillFirePressed()
 	{
-		MonoSingleton<FireManager>.i.gameObject.SetActive(value: false);
+		MonoSingleton<FireManager>.i.gameObject.SetActive(false);
 	}
 
 	public void OnUnlockAllPressed()
 	{
-		AvatarBaseSO[] avatars = MonoSingleton<GameManager>.i.avatarList.avatars;
-		foreach (AvatarBaseSO avatarBaseSO in avatars)
+		foreach (AvatarBaseSO avatar in MonoSingleton<GameManager>.i.avatarList.avatars)
 		{
-			ProgressManager.UnlockShoe(avatarBaseSO);
-			var skins = avatarBaseSO.skins;
-			foreach (SkinSO skin in skins)
+			ProgressManager.UnlockShoe(avatar);
+			foreach (SkinSO skin in avatar.skins)
 			{
 				ProgressManager.UnlockSkin(skin);
 			}

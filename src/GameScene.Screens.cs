@@ -42,8 +42,8 @@ public static partial class GameScene
         m.levelMissionText = Label(list, "MissionsLevel", null, .5f, 1.15f);
         m.exclamation = Ui<Image>(m, "MissionsDone", .8f, .62f, 60, 60).gameObject;
         m.missionsPanel = list.gameObject;
-        m.missionBlocks = new MissionUIBlock[3];
-        for (int i = 0; i < 3; i++)
+        m.missionBlocks = new MissionUIBlock[MissionManager.MISSIONCOUNT];
+        for (int i = 0; i < MissionManager.MISSIONCOUNT; i++)
         {
             var b = m.missionBlocks[i] = Ui<MissionUIBlock>(list, "MissionBlock" + (i + 1), .5f, .83f - i * .33f, 1000, 100);
             b.numberText = Label(b, "Number", null, .05f, .5f, 80);

@@ -229,8 +229,8 @@ public static partial class GameScene
         Button(g.tutorialButtons, "TutorialResetButton", "ui.reset", g.OnTutorialResetButtonPressed);
         g.tutorialBackButton = (RectTransform)Button(g.tutorialButtons, "TutorialQuitButton", "ui.quit", g.OnTutorialQuitButtonPressed, true).transform;
         g.missions = Group(g, "GameMissions", out g.missionsReset, .2f, .8f, 700, 300);
-        g.missionBlocks = new MissionMiniBlockUI[3];
-        for (int i = 0; i < 3; i++)
+        g.missionBlocks = new MissionMiniBlockUI[MissionManager.MISSIONCOUNT];
+        for (int i = 0; i < MissionManager.MISSIONCOUNT; i++)
         {
             var b = g.missionBlocks[i] = Ui<MissionMiniBlockUI>(g.missions, "Mission" + (i + 1), .5f, .83f - i * .33f, 700, 100);
             b.descriptionText = Label(b, "Description", null, .4f);

@@ -56,9 +56,9 @@ public class GlitchUIElementInOut : MonoBehaviour
         var dims = ScreenSizeHelper.GetWorldSpaceDimensionsOfScreen(cam);
         // Screen size in world units is converted into this transform's local space, so the offset
         // is still one screen width under scaled or rotated parents.
-        var wsDims = transform.InverseTransformVector(dims.ToVector3());
+        var localDims = transform.InverseTransformVector(dims.ToVector3());
         // Jumps one screen width left of the resting x, then slides to it.
-        transform.localPosition = transform.localPosition.withX(startVals.position.x - wsDims.x);
+        transform.localPosition = transform.localPosition.withX(startVals.position.x - localDims.x);
         Sequence seq = DOTween.Sequence();
         seq.Append(MoveXTo(0.3f, 0).SetDelay(delay));
         seq.Play();
@@ -69,9 +69,9 @@ public class GlitchUIElementInOut : MonoBehaviour
         Init();
         Stop();
         var dims = ScreenSizeHelper.GetWorldSpaceDimensionsOfScreen(cam);
-        var wsDims = transform.InverseTransformVector(dims.ToVector3());
+        var localDims = transform.InverseTransformVector(dims.ToVector3());
         Sequence seq = DOTween.Sequence();
-        seq.Append(MoveXTo(0.3f, -wsDims.x).SetDelay(delay));
+        seq.Append(MoveXTo(0.3f, -localDims.x).SetDelay(delay));
         seq.Play();
         currentTweeners.Add(seq);
     }

@@ -17,8 +17,8 @@ public class LanguagePanelSetup : MonoBehaviour
         {
             // Copied into a local so each lambda keeps its own code. Every child needs a
             // LanguagePanelButton and a SmoofUIButton.
-            string tempLanguageName = transform.GetChild(i).GetComponent<LanguagePanelButton>().languageCode;
-            transform.GetChild(i).GetComponent<SmoofUIButton>().OnButtonDownAction += () => OnLanguageButtonPressed(tempLanguageName);
+            string languageCode = transform.GetChild(i).GetComponent<LanguagePanelButton>().languageCode;
+            transform.GetChild(i).GetComponent<SmoofUIButton>().OnButtonDownAction += () => OnLanguageButtonPressed(languageCode);
         }
     }
 

@@ -294,7 +294,7 @@ public class MissionManager : MonoSingleton<MissionManager>
 
         if (activeMissions[activeMissionID].progressType == MissionProgressType.percentage)
         {
-            return Mathf.FloorToInt(((float)ProgressManager.GetMissionProgress(activeMissionID) / activeMissions[activeMissionID].targetAmount) * 100f) + "%";
+            return Mathf.FloorToInt((ProgressManager.GetMissionProgress(activeMissionID) / activeMissions[activeMissionID].targetAmount) * 100f) + "%";
         }
 
         return string.Empty;
@@ -314,7 +314,7 @@ public class MissionManager : MonoSingleton<MissionManager>
         }
         else
         {
-            return missionList.missions.IndexOf(activeMissions[0]) / 3 + 1;
+            return missionList.missions.IndexOf(activeMissions[0]) / MISSIONCOUNT + 1;
         }
     }
 

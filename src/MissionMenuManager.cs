@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 using TMPro;
-using DG;
 /// <summary>
 /// Shows the current level's missions, animates the ones completed, then swaps to the reward panel
 /// once all are done, or to the final panel when MissionManager is finished.

@@ -39,15 +39,15 @@ public class ObstacleMaterialManager : MonoSingleton<ObstacleMaterialManager>
 
         if (!overrideDisableAll)
         {
-            if (MonoSingleton<GameManager>.i.feet[0].IsDown())
+            if (MonoSingleton<GameManager>.i.feet[GameManager.LEFT].IsDown())
             {
-                var pos = MonoSingleton<CameraManager>.i.cam.WorldToScreenPoint(MonoSingleton<GameManager>.i.feet[0].transform.position);
+                var pos = MonoSingleton<CameraManager>.i.cam.WorldToScreenPoint(MonoSingleton<GameManager>.i.feet[GameManager.LEFT].transform.position);
                 focus1 = new Vector4(pos.x, pos.y, 0, 0);
             }
 
-            if (MonoSingleton<GameManager>.i.feet[1].IsDown())
+            if (MonoSingleton<GameManager>.i.feet[GameManager.RIGHT].IsDown())
             {
-                var pos = MonoSingleton<CameraManager>.i.cam.WorldToScreenPoint(MonoSingleton<GameManager>.i.feet[1].transform.position);
+                var pos = MonoSingleton<CameraManager>.i.cam.WorldToScreenPoint(MonoSingleton<GameManager>.i.feet[GameManager.RIGHT].transform.position);
                 focus2 = new Vector4(pos.x, pos.y, 0, 0);
             }
         }

@@ -32,7 +32,7 @@ public class ProgressManager
 
     public static void AddMissionsTry()
     {
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < MissionManager.MISSIONCOUNT; i++)
         {
             if (saveFile.missionProgress.Length > i)
             {
@@ -46,7 +46,7 @@ public class ProgressManager
     /// </summary>
     public static void ResetMissions()
     {
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < MissionManager.MISSIONCOUNT; i++)
         {
             saveFile.missionProgress[i].missionId = i;
             saveFile.missionProgress[i].tries = 0;
@@ -886,16 +886,16 @@ public class ProgressManager
             }
         }
 
-        var thing = list.GetRandom();
+        var picked = list.GetRandom();
 
-        if (thing is SkinSO)
+        if (picked is SkinSO)
         {
-            return thing as SkinSO;
+            return picked as SkinSO;
         }
-        else if (thing is AvatarBaseSO)
+        else if (picked is AvatarBaseSO)
         {
             // A picked shoe is returned as its first skin.
-            return (thing as AvatarBaseSO).skins[0];
+            return (picked as AvatarBaseSO).skins[0];
         }
 
         return null;
@@ -937,7 +937,7 @@ public class ProgressManager
         // midnight.
         int today = new TimeSpan(DateTime.Now.Ticks).Days;
 
-        int daysPassed = 0;
+        int rewardDay = 0;
 
         int lastDayPlayed = saveFile.dailyRewardLastDayPlayed;
 
@@ -947,7 +947,7 @@ public class ProgressManager
         int diff = today - lastDayPlayed;
         if (diff == 0 || lastDayPlayed == 0) // The player did the daily reward already today or the player only ever played once.
         {
-            daysPassed = 0;
+            rewardDay = 0;
         }
         else if (diff == 1) // The player played yesterday and will now get his next day reward. 
         {
@@ -956,17 +956,17 @@ public class ProgressManager
             {
                 saveFile.dailyRewardLastDayCounter = 1;
             }
-            daysPassed = saveFile.dailyRewardLastDayCounter;
+            rewardDay = saveFile.dailyRewardLastDayCounter;
         }
         else  // The player last played two or more days ago and resets to day 1.
         {
             saveFile.dailyRewardLastDayCounter = 1;
-            daysPassed = 1;
+            rewardDay = 1;
         }
 
         SaveProgress();
 
-        return daysPassed;
+        return rewardDay;
     }
 
 #region Player Preferences
@@ -1290,7 +1290,7 @@ public class ProgressManager
             SetBoolSetting(tag, defaultValue);
         }
         // Only a stored 1 reads as true.
-        return PlayerPrefs.GetInt(tag) == 1 ? true : false;
+        return PlayerPrefs.GetInt(tag) == 1;
     }
 
     public static void ResetAll()

@@ -128,7 +128,7 @@ public class RoombaBehavior : MonoBehaviour
 	private void OnEnable()
 	{
 		_queueTrailClear = true;
-		ClearTrails(); ;
+		ClearTrails();
 	}
 
 	private void ClearTrails()
@@ -236,7 +236,7 @@ public class RoombaBehavior : MonoBehaviour
 
 				// Rays are spread across a half circle in front. For example, with raycastAmount 5
 				// the step is 36 degrees, giving angles -72, -36, 0, 36 and 72.
-				float totalAngle = 180f / MonoSingleton<GameManager>.i.settings.obstacle.roomba.raycastAmount;
+				float angleStep = 180f / MonoSingleton<GameManager>.i.settings.obstacle.roomba.raycastAmount;
 				var mask = LayerMask.GetMask("Obstacle", "Feet", "Interactable");
 				if (type == RoombaType.knife)
 				{
@@ -247,7 +247,7 @@ public class RoombaBehavior : MonoBehaviour
 
 				for (int i = 0; i < MonoSingleton<GameManager>.i.settings.obstacle.roomba.raycastAmount; i++)
 				{
-					var rotatedDir = Quaternion.Euler(0, (i - ((MonoSingleton<GameManager>.i.settings.obstacle.roomba.raycastAmount - 1f) / 2f)) * totalAngle, 0) * Vector3.forward;
+					var rotatedDir = Quaternion.Euler(0, (i - ((MonoSingleton<GameManager>.i.settings.obstacle.roomba.raycastAmount - 1f) / 2f)) * angleStep, 0) * Vector3.forward;
 					rotatedDir *= MonoSingleton<GameManager>.i.settings.obstacle.roomba.raycastWidth;
 					// Shifts every ray origin slightly backward in local space.
 					rotatedDir += Vector3.back * 0.15f; //Offset from center by this ammount

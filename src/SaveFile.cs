@@ -53,7 +53,7 @@ public class SaveFile :  IComparable<SaveFile>, ISerializationCallbackReceiver
 	/// Always three mission slots, each filled in the constructor, so no slot is null. A missionId
 	/// of -1 marks an unassigned slot.
 	/// </summary>
-	public MissionProgress[] missionProgress = new MissionProgress[3];
+	public MissionProgress[] missionProgress = new MissionProgress[MissionManager.MISSIONCOUNT];
 
 	public SaveFile()
 	{

@@ -8,23 +8,23 @@ public class ScrollTexture : MonoBehaviour
 	public Image image;
 	public Vector2 speed;
 
-	private int _offsetID;
+	private int _mainTexID;
 	private Vector2 _offset;
 
 	private void Awake()
 	{
 		// The main texture ID is used for both the offset and the scale.
-		_offsetID = Shader.PropertyToID("_MainTex");
+		_mainTexID = Shader.PropertyToID("_MainTex");
 		if (copyMaterial)
 		{
 			image.material = new Material(image.material);
 		}
 		if (setAspect)
 		{
-			var textureScale = image.material.GetTextureScale(_offsetID);
+			var textureScale = image.material.GetTextureScale(_mainTexID);
 			// X scale becomes Y scale times the screen aspect ratio.
 			textureScale.x = Screen.width / (float)Screen.height * textureScale.y;
-			image.material.SetTextureScale(_offsetID, textureScale);
+			image.material.SetTextureScale(_mainTexID, textureScale);
 		}
 	}
 
@@ -32,7 +32,7 @@ public class ScrollTexture : MonoBehaviour
 	{	
 		_offset = speed * Time.timeSinceLevelLoad;
 		_offset = new Vector2(_offset.x - (int)_offset.x, _offset.y - (int)_offset.y);
-		image.material.SetTextureOffset(_offsetID, _offset);
+		image.material.SetTextureOffset(_mainTexID, _offset);
 	}
 	
 }

@@ -30,8 +30,8 @@ public List<FakeTransform> footprintsHistory;
     {
         flairFolder.Clear();
         CleanupAllFootprints();
-        GameManager.instance.feet[0].RegenerateShoe();
-        GameManager.instance.feet[1].RegenerateShoe();
+        GameManager.instance.feet[GameManager.LEFT].RegenerateShoe();
+        GameManager.instance.feet[GameManager.RIGHT].RegenerateShoe();
     }
 
     public void RegisterFootprintLift(GameObject footprint)

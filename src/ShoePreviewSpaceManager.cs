@@ -46,8 +46,8 @@ public class ShoePreviewSpaceManager : MonoSingleton<ShoePreviewSpaceManager>
         shoeRight.GetComponent<ShoeModel>().ApplySkin(skin, true, false);
 
         // instantiate floor
-        var r = Instantiate(skin.avatar.floorPrefab, floorFolder);
-        r.transform.ResetLocal(true, false, false);
+        var floor = Instantiate(skin.avatar.floorPrefab, floorFolder);
+        floor.transform.ResetLocal(true, false, false);
         
         // hardcoded layer
         gameObject.SetLayer(LayerMask.NameToLayer("ShoePreviewSpace"));

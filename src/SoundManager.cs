@@ -175,10 +175,10 @@ public class SoundManager : MonoSingleton<SoundManager>
     {
         get
         {
-            float a;
+            float volume;
             // Any level under -50 dB counts as muted; false if the parameter is not exposed on the
             // mixer.
-            return this.mixer.GetFloat(SoundManager.MUSICVOLUME, out a) && a < -50f;
+            return mixer.GetFloat(MUSICVOLUME, out volume) && volume < -50f;
         }
     }
     
@@ -195,8 +195,8 @@ public class SoundManager : MonoSingleton<SoundManager>
     {
         get
         {
-            float a;
-            return this.mixer.GetFloat(SoundManager.SFXVOLUME, out a) && a < -50f;
+            float volume;
+            return mixer.GetFloat(SFXVOLUME, out volume) && volume < -50f;
         }
     }
 }
