@@ -11,11 +11,11 @@ public class RulesMissionsTest
     // The given missions of the list in the three slots.
     static void Give(params int[] ids)
     {
-        for (int i = 0; i < 3; i++) SetNewMission(i, ids[i]);
+        for (int i = 0; i < MISSIONCOUNT; i++) SetNewMission(i, ids[i]);
         MissionManager.i.LoadMissions();
     }
 
-    static float[] Progress() => Enumerable.Range(0, 3).Select(GetMissionProgress).ToArray();
+    static float[] Progress() => Enumerable.Range(0, MISSIONCOUNT).Select(GetMissionProgress).ToArray();
 
     [Fact]
     public void ProgressFollowsTheMissionType() => Sandbox.Run(ByType);
@@ -61,7 +61,7 @@ public class RulesMissionsTest
     {
         Kit.Boot();
         var m = MissionManager.i;
-        for (int i = 0; i < 3; i++) SetMissionProgress(i, m.activeMissions[i].targetAmount);
+        for (int i = 0; i < MISSIONCOUNT; i++) SetMissionProgress(i, m.activeMissions[i].targetAmount);
         m.AdvanceLevel();
         Assert.Equal(new[] { 3, 4, 5, 0, 0, 0 }, saveFile.missionProgress.Select(p => p.missionId).Concat(Progress().Select(p => (int)p)));
         // Level 2 gives the shoe that unlocks at it; once that shoe is owned, no skin: the reward is coins.

@@ -4,7 +4,7 @@ using Xunit;
 
 /// <summary>
 /// The rules of what the screens, the overlay and the music do as a run starts, of the UI's slides and
-/// presses, and of the shoe spaces (mended faults of the first commit).
+/// presses, and of the shoe spaces.
 /// </summary>
 public class RulesScreensTest
 {

@@ -8,8 +8,8 @@ using UnityEngine.Analytics;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Jobs 10, 13 to 17, 19, 20, 25 and 26 of JOBS.md: settings, services and the device.
-public class JobsSystemTest
+// Settings, services and the device.
+public class SystemTest
 {
     static float Mixer(string name)
     {

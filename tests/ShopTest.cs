@@ -1,12 +1,10 @@
-using System.Linq;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.Purchasing;
 using Xunit;
-using Object = UnityEngine.Object;
 
-// Jobs 6 to 9, 12, 21 and 27 of JOBS.md: shoes, coins, gifts and offers.
-public class JobsShopTest
+// Shoes, coins, gifts and offers.
+public class ShopTest
 {
     static ShopShoe Pair(string name) => ShopSpaceManager.i.shoeFolder.Find(name).GetComponent<ShopShoe>();
 
@@ -214,7 +212,7 @@ public class JobsShopTest
         Engine.identifier = "com.example.walk";
         Play.Start(true, () =>
         {
-            for (int i = 0; i < 3; i++) ProgressManager.SetNewMission(i, 9 + i);
+            for (int i = 0; i < MissionManager.MISSIONCOUNT; i++) ProgressManager.SetNewMission(i, 9 + i);
             ProgressManager.saveFile.coins = 500;
             PlayerPrefs.SetInt("SETTINGS_GAMESPLAYED", 2);
         });

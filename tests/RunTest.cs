@@ -5,8 +5,8 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Jobs 1 to 5, 11, 18, 22 to 24 of JOBS.md: the run and what follows it.
-public class JobsRunTest
+// The run and what follows it.
+public class RunTest
 {
     static GameManager Game => GameManager.i;
 
@@ -290,7 +290,7 @@ public class JobsRunTest
     static void RoombasAndBall()
     {
         // Level 2: its first mission counts kicks.
-        Play.Start(true, () => { for (int i = 0; i < 3; i++) ProgressManager.SetNewMission(i, 3 + i); });
+        Play.Start(true, () => { for (int i = 0; i < MissionManager.MISSIONCOUNT; i++) ProgressManager.SetNewMission(i, 3 + i); });
         Play.Begin();
         var ball = Play.StepOn(o => o.GetComponent<BallBehavior>() != null, -.3f);
         Assert.False(ball.GetComponent<Rigidbody>().isKinematic);
