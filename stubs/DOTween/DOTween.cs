@@ -166,12 +166,12 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        static Tweener V3(Transform t, Func<Vector3> get, Action<Vector3> set, Vector3 end, float d)
+        static Tweener Vector3Tween(Transform t, Func<Vector3> get, Action<Vector3> set, Vector3 end, float d)
             => new Tweener(t, d, () => { Vector3 s = get(); return e => set(s + (end - s) * e); });
         public static Tweener DOScale(this Transform t, float endValue, float duration)
-            => V3(t, () => t.localScale, v => t.localScale = v, new Vector3(endValue, endValue, endValue), duration);
+            => Vector3Tween(t, () => t.localScale, v => t.localScale = v, new Vector3(endValue, endValue, endValue), duration);
         public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration, bool snapping = false)
-            => V3(t, () => t.localPosition, v => t.localPosition = v, endValue, duration);
+            => Vector3Tween(t, () => t.localPosition, v => t.localPosition = v, endValue, duration);
         public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration, bool snapping = false)
             => DOTween.Float(t, () => t.localPosition.x, x => { var p = t.localPosition; p.x = x; t.localPosition = p; }, endValue, duration);
         public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration, bool snapping = false)

@@ -9,20 +9,20 @@ namespace Heyzap
     {
         public delegate void NetworkCallbackListener(string network, string callback);
         public const int FLAG_NO_OPTIONS = 0;
-        static NetworkCallbackListener network;
+        static NetworkCallbackListener networkListener;
         static bool started;
         static Runner runner;
         class Runner : MonoBehaviour { }
         [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)] static void Restart() { runner = null; started = false; }
         internal static void Log(string s) => Console.Error.WriteLine("[Heyzap] " + s);
-        public static void SetNetworkCallbackListener(NetworkCallbackListener listener) => network = listener;
+        public static void SetNetworkCallbackListener(NetworkCallbackListener listener) => networkListener = listener;
         public static void ShowDebugLogs() => Log("debug logs on");
         public static void SetGdprConsent(bool consent) => Log("GDPR consent " + consent);
         public static void Start(string publisherId, int options)
         {
             started = true;
             Log("started, publisher " + publisherId);
-            network?.Invoke("heyzap", "initialized");
+            networkListener?.Invoke("heyzap", "initialized");
         }
         public static void ShowMediationTestSuite() => Log("mediation test suite shown");
         // Before Start the ad fails; after it: show, audio_starting, then about 1 s later audio_finished,

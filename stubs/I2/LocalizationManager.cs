@@ -18,7 +18,7 @@ namespace I2.Loc
         static readonly HashSet<string> missing = new HashSet<string>();
         // The app starts again with the data and the language read afresh, and no listeners.
         [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)] static void Restart() { data = null; OnLocalizeEvent = null; missing.Clear(); }
-        static Data D
+        static Data LoadedData
         {
             get
             {
@@ -32,26 +32,26 @@ namespace I2.Loc
         }
         public static string CurrentLanguage
         {
-            get => D.languages.Count > 0 ? D.languages[current] : "";
-            set => Select(D.languages.IndexOf(value));
+            get => LoadedData.languages.Count > 0 ? LoadedData.languages[current] : "";
+            set => Select(LoadedData.languages.IndexOf(value));
         }
         public static string CurrentLanguageCode
         {
-            get => D.codes.Count > current && current >= 0 ? D.codes[current] : "";
-            set => Select(D.codes.IndexOf(value));
+            get => LoadedData.codes.Count > current && current >= 0 ? LoadedData.codes[current] : "";
+            set => Select(LoadedData.codes.IndexOf(value));
         }
         static void Select(int i)
         {
             if (i < 0 || i == current) return;
             current = i;
-            PlayerPrefs.SetString("I2 Language", D.languages[i]);
-            Console.Error.WriteLine("[I2] language " + D.languages[i]);
+            PlayerPrefs.SetString("I2 Language", LoadedData.languages[i]);
+            Console.Error.WriteLine("[I2] language " + LoadedData.languages[i]);
             OnLocalizeEvent?.Invoke();
         }
         // A term missing from the data gives "" (logged); an empty translation falls back to the first language.
         public static string GetTranslation(string Term)
         {
-            if (Term == null || !D.terms.TryGetValue(Term, out var t))
+            if (Term == null || !LoadedData.terms.TryGetValue(Term, out var t))
             {
                 if (missing.Add(Term ?? "")) Console.Error.WriteLine("[I2] missing term " + Term);
                 return "";
@@ -62,7 +62,7 @@ namespace I2.Loc
         // The object named by the term's translation (or by the term itself) among the assets registered with Resources.
         public static T GetTranslatedObject<T>(string Term, Localize optionalLocComp = null) where T : UnityEngine.Object
         {
-            var name = Term != null && D.terms.ContainsKey(Term) ? GetTranslation(Term) : Term;
+            var name = Term != null && LoadedData.terms.ContainsKey(Term) ? GetTranslation(Term) : Term;
             return string.IsNullOrEmpty(name) ? null : Resources.Load<T>(name);
         }
     }

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 namespace UnityEngine.Audio;
 public class AudioMixer : Object
 {
-    readonly Dictionary<string, float> f = new();
-    public bool SetFloat(string name, float value) { f[name] = value; return true; }
-    public bool GetFloat(string name, out float value) => f.TryGetValue(name, out value);
+    readonly Dictionary<string, float> parameters = new();
+    public bool SetFloat(string name, float value) { parameters[name] = value; return true; }
+    public bool GetFloat(string name, out float value) => parameters.TryGetValue(name, out value);
 }
 public class AudioMixerGroup : Object
 {

@@ -4,8 +4,8 @@ namespace UnityEngine.UI;
 [RequireComponent(typeof(RectTransform))]
 public abstract class Graphic : UIBehaviour
 {
-    static Material dm;
-    public static Material defaultGraphicMaterial => dm ??= new Material(Shader.Find("UI/Default"));
+    static Material defaultMaterial;
+    public static Material defaultGraphicMaterial => defaultMaterial ??= new Material(Shader.Find("UI/Default"));
     [SerializeField] Color m_Color = Color.white;
     [SerializeField] Material m_Material;
     public bool raycastTarget = true;

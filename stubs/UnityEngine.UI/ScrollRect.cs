@@ -4,8 +4,8 @@ namespace UnityEngine.UI;
 public class ScrollRect : UIBehaviour
 {
     public RectTransform content, viewport;
-    float v = 1;
-    static void Y(RectTransform r, out float lo, out float hi)
+    float verticalPosition = 1;
+    static void VerticalEdges(RectTransform r, out float lo, out float hi)
     {
         var c = new Vector3[4];
         r.GetWorldCorners(c);
@@ -15,16 +15,16 @@ public class ScrollRect : UIBehaviour
     {
         get
         {
-            if (content == null) return v;
-            Y(content, out var c0, out var c1); Y(viewport ?? (RectTransform)transform, out var v0, out var v1);
+            if (content == null) return verticalPosition;
+            VerticalEdges(content, out var c0, out var c1); VerticalEdges(viewport ?? (RectTransform)transform, out var v0, out var v1);
             var hidden = c1 - c0 - (v1 - v0);
             return hidden <= 0 ? (v0 > c0 ? 1 : 0) : (v0 - c0) / hidden;
         }
         set
         {
-            v = value;
+            verticalPosition = value;
             if (content == null) return;
-            Y(content, out var c0, out var c1); Y(viewport ?? (RectTransform)transform, out var v0, out var v1);
+            VerticalEdges(content, out var c0, out var c1); VerticalEdges(viewport ?? (RectTransform)transform, out var v0, out var v1);
             content.position += new Vector3(0, v0 - value * (c1 - c0 - (v1 - v0)) - c0, 0);
         }
     }

@@ -18,17 +18,17 @@ public class Camera : Behaviour
     }
     public void Render() { }
     // half the view height at view depth z
-    float H(float z) => orthographic ? orthographicSize : z * MathF.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+    float HalfHeight(float z) => orthographic ? orthographicSize : z * MathF.Tan(fieldOfView * Mathf.Deg2Rad / 2);
     // viewport (0..1, 0..1, z = depth along forward) to world
     public Vector3 ViewportToWorldPoint(Vector3 v)
     {
-        float h = H(v.z);
+        float h = HalfHeight(v.z);
         return transform.position + transform.rotation * new Vector3((2 * v.x - 1) * h * aspect, (2 * v.y - 1) * h, v.z);
     }
     public Vector3 WorldToViewportPoint(Vector3 p)
     {
         Vector3 l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
-        float h = H(l.z);
+        float h = HalfHeight(l.z);
         return new(l.x / (h * aspect) / 2 + 0.5f, l.y / h / 2 + 0.5f, l.z);
     }
     public Vector3 ScreenToWorldPoint(Vector3 p) => ViewportToWorldPoint(new(p.x / pixelWidth, p.y / pixelHeight, p.z));

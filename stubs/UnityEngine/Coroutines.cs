@@ -32,14 +32,14 @@ namespace UnityEngine
     }
     public sealed class WaitUntil : CustomYieldInstruction
     {
-        readonly Func<bool> f;
-        public WaitUntil(Func<bool> predicate) => f = predicate;
-        public override bool keepWaiting => !f();
+        readonly Func<bool> predicate;
+        public WaitUntil(Func<bool> predicate) => this.predicate = predicate;
+        public override bool keepWaiting => !predicate();
     }
     public sealed class WaitWhile : CustomYieldInstruction
     {
-        readonly Func<bool> f;
-        public WaitWhile(Func<bool> predicate) => f = predicate;
-        public override bool keepWaiting => f();
+        readonly Func<bool> predicate;
+        public WaitWhile(Func<bool> predicate) => this.predicate = predicate;
+        public override bool keepWaiting => predicate();
     }
 }

@@ -46,14 +46,14 @@ namespace UnityEngine
                 if (!b.m_Started && b.m_Awoken && !b.m_Dead && b.isActiveAndEnabled)
                 {
                     b.m_Started = true;
-                    if (Call(b, M(b.GetType()).Start) is IEnumerator e) b.StartCoroutine(e);
+                    if (Call(b, MessagesOf(b.GetType()).Start) is IEnumerator e) b.StartCoroutine(e);
                 }
-            foreach (var b in behaviours.ToArray()) if (b.m_Started && M(b.GetType()).Update is MethodInfo u && !b.m_Dead && b.isActiveAndEnabled) Call(b, u);
+            foreach (var b in behaviours.ToArray()) if (b.m_Started && MessagesOf(b.GetType()).Update is MethodInfo u && !b.m_Dead && b.isActiveAndEnabled) Call(b, u);
             Routines(false);
             Animator.Step();
             foreach (var i in invokes.ToArray())
                 if (i.t <= Time.time && invokes.Remove(i) && !i.o.m_Dead) Call(i.o, Find(i.o.GetType(), i.m));
-            foreach (var b in behaviours.ToArray()) if (b.m_Started && M(b.GetType()).LateUpdate is MethodInfo u && !b.m_Dead && b.isActiveAndEnabled) Call(b, u);
+            foreach (var b in behaviours.ToArray()) if (b.m_Started && MessagesOf(b.GetType()).LateUpdate is MethodInfo u && !b.m_Dead && b.isActiveAndEnabled) Call(b, u);
             Routines(true);
             foreach (var d in doomed.ToArray()) if (d.t <= Time.time && doomed.Remove(d)) Kill(d.o);
         }
@@ -64,12 +64,12 @@ namespace UnityEngine
         public static void SetTilt(float degrees) => Input.gyro.attitude = Quaternion.Euler(0, 0, degrees);
         public static void SetPaused(bool paused)
         {
-            foreach (var b in behaviours.ToArray()) if (b.m_Awoken && !b.m_Dead && b.gameObject.activeInHierarchy) Call(b, M(b.GetType()).Pause, paused);
+            foreach (var b in behaviours.ToArray()) if (b.m_Awoken && !b.m_Dead && b.gameObject.activeInHierarchy) Call(b, MessagesOf(b.GetType()).Pause, paused);
             if (paused) PlayerPrefs.Save();
         }
         public static void Shutdown()
         {
-            foreach (var b in behaviours.ToArray()) if (b.m_Awoken && !b.m_Dead && b.gameObject.activeInHierarchy) Call(b, M(b.GetType()).Quit);
+            foreach (var b in behaviours.ToArray()) if (b.m_Awoken && !b.m_Dead && b.gameObject.activeInHierarchy) Call(b, MessagesOf(b.GetType()).Quit);
             foreach (var t in Transform.roots.ToArray()) Kill(t.gameObject);
             PlayerPrefs.Save();
         }
@@ -93,12 +93,12 @@ namespace UnityEngine
             }
         }
 
-        internal sealed class Msgs { internal MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, Pause, Quit; internal int order; }
-        static readonly Dictionary<Type, Msgs> msgs = new Dictionary<Type, Msgs>();
-        internal static Msgs M(Type t)
+        internal sealed class Messages { internal MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, Pause, Quit; internal int order; }
+        static readonly Dictionary<Type, Messages> messages = new Dictionary<Type, Messages>();
+        internal static Messages MessagesOf(Type t)
         {
-            if (msgs.TryGetValue(t, out var m)) return m;
-            m = new Msgs
+            if (messages.TryGetValue(t, out var m)) return m;
+            m = new Messages
             {
                 Awake = Find(t, "Awake"), OnEnable = Find(t, "OnEnable"), Start = Find(t, "Start"), Update = Find(t, "Update"),
                 LateUpdate = Find(t, "LateUpdate"), OnDisable = Find(t, "OnDisable"), OnDestroy = Find(t, "OnDestroy"),
@@ -106,7 +106,7 @@ namespace UnityEngine
             };
             // [ScriptOrder(n)] is the game's attribute: found by name
             foreach (var a in t.GetCustomAttributes(true)) if (a.GetType().Name == "ScriptOrderAttribute") m.order = (int)a.GetType().GetField("order").GetValue(a);
-            return msgs[t] = m;
+            return messages[t] = m;
         }
         // the most derived instance method of that name (public or not) declared by the script's own classes
         internal static MethodInfo Find(Type t, string name, params Type[] args)
@@ -123,17 +123,17 @@ namespace UnityEngine
         }
         internal static void Add(MonoBehaviour b)
         {
-            int o = M(b.GetType()).order, i = behaviours.Count;
-            while (i > 0 && M(behaviours[i - 1].GetType()).order > o) i--;
+            int o = MessagesOf(b.GetType()).order, i = behaviours.Count;
+            while (i > 0 && MessagesOf(behaviours[i - 1].GetType()).order > o) i--;
             behaviours.Insert(i, b);
         }
         internal static void Wake(MonoBehaviour b)
         {
             if (b.m_Dead || !b.gameObject.activeInHierarchy) return;
-            if (!b.m_Awoken) { b.m_Awoken = true; Call(b, M(b.GetType()).Awake); }
-            if (b.m_Enabled && !b.m_Live && !b.m_Dead && b.gameObject.activeInHierarchy) { b.m_Live = true; Call(b, M(b.GetType()).OnEnable); }
+            if (!b.m_Awoken) { b.m_Awoken = true; Call(b, MessagesOf(b.GetType()).Awake); }
+            if (b.m_Enabled && !b.m_Live && !b.m_Dead && b.gameObject.activeInHierarchy) { b.m_Live = true; Call(b, MessagesOf(b.GetType()).OnEnable); }
         }
-        static void Disable(MonoBehaviour b) { if (b.m_Live) { b.m_Live = false; Call(b, M(b.GetType()).OnDisable); } }
+        static void Disable(MonoBehaviour b) { if (b.m_Live) { b.m_Live = false; Call(b, MessagesOf(b.GetType()).OnDisable); } }
         internal static void EnabledChanged(MonoBehaviour b)
         {
             if (!b.m_Enabled) Disable(b);
@@ -180,7 +180,7 @@ namespace UnityEngine
         {
             StopAll(b);
             invokes.RemoveAll(i => ReferenceEquals(i.o, b));
-            if (b.m_Awoken) Call(b, M(b.GetType()).OnDestroy);
+            if (b.m_Awoken) Call(b, MessagesOf(b.GetType()).OnDestroy);
             behaviours.Remove(b);
         }
 

@@ -3,17 +3,17 @@ using System;
 namespace UnityEngine;
 public class Mesh : Object
 {
-    Vector3[] v = new Vector3[0];
+    Vector3[] m_Vertices = new Vector3[0];
     public int[] triangles = new int[0];
     public Bounds bounds;
     public Vector3[] vertices
     {
-        get => (Vector3[])v.Clone();
+        get => (Vector3[])m_Vertices.Clone();
         set
         {
-            v = (Vector3[])value.Clone(); // as Unity, assigning vertices recalculates the bounds
-            var a = v.Length > 0 ? v[0] : default; var b = a;
-            foreach (var q in v)
+            m_Vertices = (Vector3[])value.Clone(); // as Unity, assigning vertices recalculates the bounds
+            var a = m_Vertices.Length > 0 ? m_Vertices[0] : default; var b = a;
+            foreach (var q in m_Vertices)
             {
                 a = new Vector3(Math.Min(a.x, q.x), Math.Min(a.y, q.y), Math.Min(a.z, q.z));
                 b = new Vector3(Math.Max(b.x, q.x), Math.Max(b.y, q.y), Math.Max(b.z, q.z));
@@ -21,7 +21,7 @@ public class Mesh : Object
             bounds = new Bounds((a + b) * 0.5f, b - a);
         }
     }
-    internal Mesh Copy() => new Mesh { name = name + " Instance", v = v, triangles = (int[])triangles.Clone(), bounds = bounds };
+    internal Mesh Copy() => new Mesh { name = name + " Instance", m_Vertices = m_Vertices, triangles = (int[])triangles.Clone(), bounds = bounds };
 }
 public class MeshFilter : Component
 {

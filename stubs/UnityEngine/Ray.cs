@@ -2,9 +2,9 @@
 namespace UnityEngine;
 public struct Ray
 {
-    Vector3 d;
+    Vector3 m_Direction;
     public Vector3 origin;
-    public Vector3 direction { get => d; set => d = value.normalized; }
-    public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; d = direction.normalized; }
-    public Vector3 GetPoint(float distance) => origin + d * distance;
+    public Vector3 direction { get => m_Direction; set => m_Direction = value.normalized; }
+    public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; m_Direction = direction.normalized; }
+    public Vector3 GetPoint(float distance) => origin + m_Direction * distance;
 }

@@ -8,7 +8,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var o = (ScriptableObject)New(type);
-            var m = Engine.M(type);
+            var m = Engine.MessagesOf(type);
             Engine.Call(o, m.Awake);
             Engine.Call(o, m.OnEnable);
             return o;

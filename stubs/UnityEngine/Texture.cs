@@ -43,7 +43,7 @@ public class Texture2D : Texture
                 for (int x = 0; x < width; x++)
                 {
                     var c = px[y * width + x];
-                    row[1 + x * 4] = B(c.r); row[2 + x * 4] = B(c.g); row[3 + x * 4] = B(c.b); row[4 + x * 4] = B(c.a);
+                    row[1 + x * 4] = ToByte(c.r); row[2 + x * 4] = ToByte(c.g); row[3 + x * 4] = ToByte(c.b); row[4 + x * 4] = ToByte(c.a);
                 }
                 zs.Write(row);
             }
@@ -57,7 +57,7 @@ public class Texture2D : Texture
         Chunk(o, "IHDR", h); Chunk(o, "IDAT", z.ToArray()); Chunk(o, "IEND", new byte[0]);
         return o.ToArray();
     }
-    static byte B(float f) => (byte)Math.Round(Math.Clamp(f, 0, 1) * 255);
+    static byte ToByte(float f) => (byte)Math.Round(Math.Clamp(f, 0, 1) * 255);
     static void Chunk(Stream o, string type, byte[] d)
     {
         var b = new byte[d.Length + 12];

@@ -12,12 +12,12 @@ namespace UnityEngine
         internal static readonly List<Transform> roots = new List<Transform>(); // scene roots in order
         internal Transform() { }
         // a root RectTransform is a screen-space canvas: its origin is the centre of the screen
-        Vector3 Off => m_Parent is null && this is RectTransform ? new Vector3(Screen.width * .5f, Screen.height * .5f, 0) : default;
+        Vector3 RootOffset => m_Parent is null && this is RectTransform ? new Vector3(Screen.width * .5f, Screen.height * .5f, 0) : default;
         public Vector3 localPosition { get => m_Pos; set => m_Pos = value; }
         public Quaternion localRotation { get => m_Rot; set => m_Rot = value; }
         public Vector3 localScale { get => m_Scale; set => m_Scale = value; }
         public Vector3 localEulerAngles { get => m_Rot.eulerAngles; set => m_Rot = Quaternion.Euler(value); }
-        public Vector3 position { get => TransformPoint(default); set => m_Pos = m_Parent is null ? value - Off : m_Parent.InverseTransformPoint(value); }
+        public Vector3 position { get => TransformPoint(default); set => m_Pos = m_Parent is null ? value - RootOffset : m_Parent.InverseTransformPoint(value); }
         public Quaternion rotation { get => m_Parent is null ? m_Rot : m_Parent.rotation * m_Rot; set => m_Rot = m_Parent is null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => m_Parent is null ? m_Scale : Vector3.Scale(m_Parent.lossyScale, m_Scale);
@@ -25,8 +25,8 @@ namespace UnityEngine
         public Vector3 up => rotation * Vector3.up;
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
         static Vector3 Div(Vector3 v, Vector3 s) => new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
-        public Vector3 TransformPoint(Vector3 p) { var v = m_Rot * Vector3.Scale(m_Scale, p) + m_Pos; return m_Parent is null ? v + Off : m_Parent.TransformPoint(v); }
-        public Vector3 InverseTransformPoint(Vector3 p) => Div(Quaternion.Inverse(m_Rot) * ((m_Parent is null ? p - Off : m_Parent.InverseTransformPoint(p)) - m_Pos), m_Scale);
+        public Vector3 TransformPoint(Vector3 p) { var v = m_Rot * Vector3.Scale(m_Scale, p) + m_Pos; return m_Parent is null ? v + RootOffset : m_Parent.TransformPoint(v); }
+        public Vector3 InverseTransformPoint(Vector3 p) => Div(Quaternion.Inverse(m_Rot) * ((m_Parent is null ? p - RootOffset : m_Parent.InverseTransformPoint(p)) - m_Pos), m_Scale);
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
         public Vector3 TransformVector(Vector3 v) { v = m_Rot * Vector3.Scale(m_Scale, v); return m_Parent is null ? v : m_Parent.TransformVector(v); }
