@@ -254,7 +254,7 @@ public class AnalyticsManager : MonoSingleton<AnalyticsManager>
         });
     }
 
-    public void __SkinUnlocked(string skinId, AcquisitionType acquisitionType, string context)
+    public void SkinUnlocked(string skinId, AcquisitionType acquisitionType, string context)
     {
         Dictionary<string, string> eventParameters = new Dictionary<string, string>();
         eventParameters.Add("Skin", skinId);

@@ -27,7 +27,7 @@ public class UnlockMenuManager : GlitchUIElement
         ProgressManager.SetShoe(skin.avatar);
         ProgressManager.SetShoePreferredSkin(skin.avatar, skin);
         GameManager.i.preventNextShuffle = true;
-        AnalyticsManager.i.__SkinUnlocked(skin.IAPid, AcquisitionType.Soft, isBuyingWithCoins ? "Prize" : "Reward");
+        AnalyticsManager.i.SkinUnlocked(skin.IAPid, AcquisitionType.Soft, isBuyingWithCoins ? "Prize" : "Reward");
         var preview = ShoePreviewSpaceManager.i;
         preview.gameObject.SetActive(true);
         preview.SetScene(skin);
